@@ -49,12 +49,17 @@ namespace Client
             string.Format("http://src.jb51.net/aspx_other/d{0}", ProductConfigInitor.PRODUCT_ID)
         };
 
+        /// <summary>
+        /// 打开（首次创建）主数据库
+        /// </summary>
         public static void Init()
         {
+            SetDatabase(ClientContent.MainDataBase);
         }
 
         public static void SetDatabase(string path)
         {
+            Entity.EntityHelper.DatabaseSet(path, DATABASE_PASSWORD);
         }
     }
 }

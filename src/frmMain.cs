@@ -23,6 +23,7 @@ namespace Client
         }
 
         private MyPrintRecord currentRecord;
+        private System.Drawing.Printing.PrintPageEventHandler printPageHandler;
         public static frmMain Instance;
         private MyPrintRecordFilter filterOfOrder;
         private List<MyNoun> listCustomers;
@@ -41,6 +42,8 @@ namespace Client
             };
             SystemApp.InitializeFileSystemWatcher(hostData);
             cmbTimeRange.SelectedIndex = 0;
+            BindCustomer();
+            BindNoun();
             ChangeRowsCount();
             timer1.Start();
         }
@@ -203,6 +206,13 @@ namespace Client
 
         private void CmbCustomer_TextUpdate(object sender, EventArgs e)
         {
+            string text = cmbCustomer.Text;
+            int caret = cmbCustomer.SelectionStart;
+            cmbCustomer.Items.Clear();
+            cmbCustomer.Items.AddRange((listCustomers ?? new List<MyNoun>()).Where(o => o.Name.Contains(text)).ToArray());
+            cmbCustomer.Text = text;
+            cmbCustomer.SelectionStart = caret;
+            cmbCustomer.SelectionLength = 0;
         }
 
         #endregion
@@ -232,7 +242,8 @@ namespace Client
             MyPrintRecord record = ConvertReceiptModel();
             printDocument1.Do(obj =>
             {
-                obj.PrintPage += new PaintArgs
+                obj.PrintPage -= printPageHandler;
+                obj.PrintPage += printPageHandler = new PaintArgs
                 {
                     Record = record,
                     LogoFileFullName = "",
@@ -259,7 +270,7 @@ namespace Client
                         }
                         else
                         {
-                            dialog.ShowDialog();
+                            new frmPrintPreview(record, autoPrint).ShowDialog();
                         }
                     }
                     catch (Exception ex)
@@ -741,7 +752,7 @@ namespace Client
 
                     break;
                 case 2: // 保存并导出excel
-                    var row2Export = 0;
+                    var row2Export = 1;
                     var sheet2Export = workbook.GetSheetAt(0);
                     var cellStyle2Export = GetCellStyle();
                     foreach (var record2Export in records)
@@ -749,7 +760,7 @@ namespace Client
                         record2Export.Details.DoItem(o =>
                         {
                             record2Export.Customer = form.Password;
-                            var row = sheet2Export.CreateRow(row2Export);
+                            var row = sheet2Export.CreateRow(row2Export++);
                             var cell = row.CreateCell(0, CellType.String);
                             cell.SetCellValue("远山材料商行");
                             cell.CellStyle = cellStyle2Export;
@@ -790,10 +801,12 @@ namespace Client
                             row.HeightInPoints = 76.8f;
                             records.DoItem(EntityHelper.CreateHelper().SaveRecord);
                         });
-
-                        row2Export++;
                     }
 
+                    using (SaveFileDialog saveDialog = new SaveFileDialog { Filter = "Excel文件|*.xlsx", FileName = "收据导出.xlsx" })
+                        if (saveDialog.ShowDialog() == DialogResult.OK)
+                            using (FileStream stream = new FileStream(saveDialog.FileName, FileMode.Create, FileAccess.ReadWrite))
+                                workbook.Write(stream);
                     break;
                 case 3:
                     if (MyMessageBox.ShowQuest("继续操作之前,请先确认【我的云图】已经在桌面关闭，是否继续？") != DialogResult.Yes)
@@ -1077,7 +1090,7 @@ namespace Client
                 new MyNoun { NounType = NounType.检查, Name = record.People3 },
                 new MyNoun { NounType = NounType.总结, Name = record.People1 },
                 new MyNoun { NounType = NounType.备注, Name = record.Detail }
-            }.Where(noun => noun.Name != null && noun.Name.Trim().IsDoNOE()).DoItem(noun =>
+            }.Where(noun => noun.Name != null && !noun.Name.Trim().IsDoNOE()).DoItem(noun =>
             {
                 EntityHelper.CreateHelper().SaveNoun(noun);
             });

@@ -58,6 +58,9 @@ namespace Client
             this.autoPrint = autoPrint;
             this.record = record;
             InitializeComponent();
+            printPreviewControl1.Document = new PrintDocument();
+            printPreviewControl1.Document.QueryPageSettings += (sender, e) => e.PageSettings.PaperSize = ClientContent.Paper_V_Use.PaperSize;
+            printPreviewControl1.Document.PrintPage += new PaintArgs { Record = record, LogoFileFullName = "", Zero2XingQi = true }.SetHandler;
         }
 
         /// <summary>
@@ -290,6 +293,18 @@ namespace Client
             }
         }
 
+        private void cmbPrinter_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            ClientContent.CONFIG.PrintSetting.PrinterName = cmbPrinter.Text.Trim('[', ']');
+            PaperChanged();
+        }
+
+        private void cmbPaper_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            ClientContent.CONFIG.PrintSetting.PaperName = cmbPaper.Text.Trim('[', ']');
+            PaperChanged();
+        }
+
         private void PaperChanged()
         {
             btnSizeAuto_Click(null, null);
@@ -303,6 +318,7 @@ namespace Client
         {
             try
             {
+                printPreviewControl1.InvalidatePreview();
                 float num = (float)ClientContent.CONFIG.PrintSetting.LineWidth;
                 using (Graphics graphics = printPreviewControl1.CreateGraphics())
                 {

@@ -19,13 +19,16 @@ using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
+using Common;
+using LitJson;
+using PaperSize = System.Drawing.Printing.PaperSize;
 
 namespace Client
 {
     /// <summary>
     /// 这个类内的静态对象 可以编辑修改     最终发布到别人电脑的参数
     /// </summary>
-    public static class ClientContent
+    public static partial class ClientContent
     {
         /// <summary>
         /// 非正式用户未注册提示
