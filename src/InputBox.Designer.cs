@@ -46,9 +46,9 @@ namespace Client
             this.AutoScaleMode = AutoScaleMode.Font;
             this.CancelButton = this.btnCancel;
             this.ClientSize = new Size(320, 90);
-            this.Controls.Add(this.btnCancel);
-            this.Controls.Add(this.btnOK);
             this.Controls.Add(this.txtValue);
+            this.Controls.Add(this.btnOK);
+            this.Controls.Add(this.btnCancel);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;

@@ -67,10 +67,10 @@ namespace Client
             this.AutoScaleMode = AutoScaleMode.Font;
             this.CancelButton = this.btnCancel;
             this.ClientSize = new Size(224, 101);
-            this.Controls.Add(this.btnCancel);
-            this.Controls.Add(this.btnOK);
-            this.Controls.Add(this.numLineWidth);
             this.Controls.Add(this.lblLineWidth);
+            this.Controls.Add(this.numLineWidth);
+            this.Controls.Add(this.btnOK);
+            this.Controls.Add(this.btnCancel);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;

@@ -8,32 +8,22 @@ using Entity;
 
 namespace Client
 {
-    /// <summary>
-    /// 纸张在预览中的缩放方式
-    /// </summary>
+    // 预览中纸张的缩放方式
     public enum PrintSizeKind
     {
-        /// <summary>
-        /// 固定大小的小票据：按实际大小显示，按固定步长缩放
-        /// </summary>
+        // 小票据：按实际大小显示，按固定步长缩放
         Stable,
-        /// <summary>
-        /// 整页纸张：适应窗口显示，按比例缩放
-        /// </summary>
+        // 整页纸张：适应窗口显示，按比例缩放
         Scalable
     }
 
     public static class PrintConst
     {
-        /// <summary>
-        /// 标准收据纸宽（80 毫米），单位 1/100 英寸
-        /// </summary>
+        // 80 毫米收据纸宽，单位 1/100 英寸
         public const int RECEIPT_WIDTH = 315;
     }
 
-    /// <summary>
-    /// 打印机驱动中的纸张名称
-    /// </summary>
+    // 打印机驱动中的纸张名称
     public static class PaperNames
     {
         public const string Receipt_Tiny_5_5 = "收据 Tiny 5-5";
@@ -58,9 +48,6 @@ namespace Client
 
     public static class PrintType
     {
-        /// <summary>
-        /// 票据的名称（标题）
-        /// </summary>
         public static string GetReceiptLabel(MyPrintRecord record)
         {
             return "收据";
@@ -69,9 +56,6 @@ namespace Client
 
     public static class PrintSizeUtil
     {
-        /// <summary>
-        /// 正在使用的纸张是否为标签纸
-        /// </summary>
         public static bool IsLabelPaper()
         {
             string name = ClientContent.Paper_V_Use.Name ?? "";
@@ -81,42 +65,28 @@ namespace Client
 
     public static class PrintHelper
     {
-        /// <summary>
-        /// 新增模式（非编辑模式）时为 true
-        /// </summary>
+        // 新增（非编辑）模式时为 true
         public static bool PrintOnly { get; set; }
     }
 
     public static class MyPrinter
     {
-        /// <summary>
-        /// 针式（LPT）打印机的打印速度（大于 0：快速打印）
-        /// </summary>
+        // 针式（LPT）、标签打印机的打印速度，大于 0 为快速打印
         public static int LptSpeed = 1;
-        /// <summary>
-        /// 标签打印机的打印速度（大于 0：快速打印）
-        /// </summary>
         public static int LabelSpeed = 2;
 
-        /// <summary>
-        /// 宽度不超过 2.6 个收据宽度的纸张为固定大小的小票据
-        /// </summary>
         public static PrintSizeKind GetPrintSizeKind(MyClientPaper paper)
         {
             return paper.Width <= (int)(PrintConst.RECEIPT_WIDTH * 2.6) ? PrintSizeKind.Stable : PrintSizeKind.Scalable;
         }
 
-        /// <summary>
-        /// 1/100 英寸换算为文档单位（1/300 英寸）
-        /// </summary>
+        // 百分之一英寸 → 预览控件按 1 倍显示时的像素（96 dpi）
         public static double ModeInchToDocument(int hundredthsOfInch)
         {
-            return hundredthsOfInch * 3.0;
+            return hundredthsOfInch * 0.96;
         }
 
-        /// <summary>
-        /// A4、A5、Letter 等单页纸（按名称或大小：不小于 A5）用激光/喷墨打印机打印
-        /// </summary>
+        // 单页纸（不小于 A5）用激光/喷墨打印机打印
         public static bool IsLaserPrint(MyClientPaper paper)
         {
             switch (paper.Kind)
@@ -139,9 +109,6 @@ namespace Client
             return Math.Min(paper.Width, paper.Height) >= 580 && Math.Max(paper.Width, paper.Height) >= 820;
         }
 
-        /// <summary>
-        /// 在指定打印机上用指定纸张打印一张收据；没有打印机或打印出错时提示原因并返回 false
-        /// </summary>
         public static bool PrintRecord(string printerName, MyClientPaper paper, int printSpeed, MyPrintRecord record, bool showTime, AmountColumnStyle style, bool zero2XingQi)
         {
             if (PrinterSettings.InstalledPrinters.Count == 0)
@@ -165,7 +132,7 @@ namespace Client
                     document.DefaultPageSettings.PaperSize = paper.PaperSize;
                     if (printSpeed > 0)
                     {
-                        // 针式、标签打印机用草稿质量或最低的分辨率打印，速度最快
+                        // 快速打印：用草稿质量或最低分辨率
                         foreach (PrinterResolution resolution in document.PrinterSettings.PrinterResolutions)
                         {
                             PrinterResolution current = document.DefaultPageSettings.PrinterResolution;
@@ -196,9 +163,7 @@ namespace Client
         }
     }
 
-    /// <summary>
-    /// 绘制一张收据：主窗口的预览、打印预览窗口和 MyPrinter.PrintRecord 共用
-    /// </summary>
+    // 主窗口预览、打印预览和 MyPrinter.PrintRecord 共用
     public class PaintArgs
     {
         private static readonly string[] AmountPlaces = { "分", "角", "元", "十", "百", "千", "万", "十", "百", "千", "亿", "十", "百", "千" };
@@ -206,26 +171,13 @@ namespace Client
         private const int MIN_AMOUNT_PLACES = 7;
 
         public MyPrintRecord Record { get; set; }
-        /// <summary>
-        /// 标题左侧的标志图片，空或文件不存在时不画
-        /// </summary>
         public string LogoFileFullName { get; set; }
-        /// <summary>
-        /// 日期后加上星期（DayOfWeek 0 为星期日）
-        /// </summary>
+        // 日期后加上星期
         public bool Zero2XingQi { get; set; }
-        /// <summary>
-        /// 是否打印时间；为空时按打印设置
-        /// </summary>
         public bool? ShowTime { get; set; }
-        /// <summary>
-        /// 金额列样式；为空时按打印设置
-        /// </summary>
         public AmountColumnStyle? AmountColumnStyle { get; set; }
 
-        /// <summary>
-        /// 画字时的缩放：Mono 在打印机上画字按 1/72 英寸计（线条按 1/100 英寸），字会大 100/72 倍并向右下偏，此时缩小到 72/100
-        /// </summary>
+        // Mono 在打印机上画字按 1/72 英寸计（线条按 1/100 英寸），字会大 100/72 倍并向右下偏，故缩小到 72/100
         private float textScale = 1f;
 
         public void SetHandler(object sender, PrintPageEventArgs e)
@@ -240,7 +192,7 @@ namespace Client
             using (Font titleFont = new Font(font.FontFamily, font.Size * 1.8f, FontStyle.Bold))
             using (Pen pen = new Pen(Color.Black, (float)(setting.LineWidth / 3.0)))
             {
-                // 页面坐标单位为 1/100 英寸，四边各留 0.3 英寸
+                // 单位 1/100 英寸，四边各留 0.3 英寸
                 float margin = 30f;
                 float left = e.PageBounds.Left + margin;
                 float right = e.PageBounds.Right - margin;
@@ -294,9 +246,7 @@ namespace Client
             e.HasMorePages = false;
         }
 
-        /// <summary>
-        /// 画明细表格（表头、明细行、合计行），返回表格下边的位置
-        /// </summary>
+        // 返回表格下边的位置
         private float DrawTable(Graphics g, MyPrintRecord record, Font font, Pen pen, float left, float width, float top, float lineHeight, bool amountPlaces)
         {
             List<MyPrintRecordDetail> details = record.Details ?? new List<MyPrintRecordDetail>();
@@ -312,7 +262,7 @@ namespace Client
             }
             xs[headers.Length] = left + width;
 
-            // 分位金额列：金额列按位分格，位数够写下最大的金额，至少到“万”
+            // 分位金额列的位数：够写下最大金额，至少到“万”
             int places = MIN_AMOUNT_PLACES;
             foreach (MyPrintRecordDetail detail in details)
             {
@@ -326,7 +276,6 @@ namespace Client
             float headerHeight = amountPlaces ? rowHeight * 2 : rowHeight;
             float y = top;
 
-            // 表头
             for (int i = 0; i < headers.Length; i++)
             {
                 if (amountPlaces && i == 4)
@@ -348,7 +297,6 @@ namespace Client
             y += headerHeight;
             g.DrawLine(pen, left, y, left + width, y);
 
-            // 明细行（空行也画出格子）
             foreach (MyPrintRecordDetail detail in details)
             {
                 float ty = y + textOffset;
@@ -363,7 +311,6 @@ namespace Client
                 g.DrawLine(pen, left, y, left + width, y);
             }
 
-            // 合计行：大写金额跨前四列
             DrawLeft(g, "合计（大写）：" + record.AmountChinese, font, xs[0], xs[4], y + textOffset);
             DrawAmount(g, record.Amount, font, pen, xs[4], xs[5], placeWidth, places, amountPlaces, y, rowHeight, textOffset);
             DrawColumnLines(g, pen, xs, 4, y, y + rowHeight);
@@ -373,9 +320,6 @@ namespace Client
             return y;
         }
 
-        /// <summary>
-        /// 金额格：普通金额列写“¥金额”，分位金额列每格一位，最高位前一格写“¥”
-        /// </summary>
         private void DrawAmount(Graphics g, float? amount, Font font, Pen pen, float x1, float x2, float placeWidth, int places, bool amountPlaces, float y, float rowHeight, float textOffset)
         {
             if (amountPlaces)
@@ -411,9 +355,6 @@ namespace Client
             return value.HasValue ? AmountUtil.GetNumberValue(value).ToString("0.00") : "";
         }
 
-        /// <summary>
-        /// 列之间的竖线（从第 first 条分隔线起）
-        /// </summary>
         private static void DrawColumnLines(Graphics g, Pen pen, float[] xs, int first, float y1, float y2)
         {
             for (int i = first; i < xs.Length - 1; i++)
@@ -436,9 +377,6 @@ namespace Client
             DrawText(g, text, font, x + (width - textWidth) / 2, y);
         }
 
-        /// <summary>
-        /// 格内左对齐，过长时截断
-        /// </summary>
         private void DrawLeft(Graphics g, string text, Font font, float x1, float x2, float y)
         {
             float padding = 4f;
@@ -451,9 +389,7 @@ namespace Client
             DrawText(g, text, font, x2 - padding - g.MeasureString(text, font).Width, y);
         }
 
-        /// <summary>
-        /// 在 (x, y) 画一行字（坐标与 MeasureString 同为页面单位）
-        /// </summary>
+        // 坐标与 MeasureString 同为页面单位
         private void DrawText(Graphics g, string text, Font font, float x, float y)
         {
             System.Drawing.Drawing2D.GraphicsState state = g.Save();
@@ -462,9 +398,6 @@ namespace Client
             g.Restore(state);
         }
 
-        /// <summary>
-        /// 截去放不下的字
-        /// </summary>
         private static string Fit(Graphics g, string text, Font font, float maxWidth)
         {
             while (text.Length > 0 && g.MeasureString(text, font).Width > maxWidth)

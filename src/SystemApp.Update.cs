@@ -6,10 +6,7 @@ using Common;
 
 namespace Client
 {
-    /// <summary>
-    /// 更新服务器地址：ClientContent.CONFIG.UpdateHostUrls 的第一行，
-    /// 可以是完整地址（http://主机/目录/）或 ip:端口
-    /// </summary>
+    // UpdateHostUrls 的第一行：完整地址（http://主机/目录/）或 ip:端口
     public class UpdateWebInfo
     {
         public const string VERSION_FILE = "version.txt";
@@ -37,17 +34,8 @@ namespace Client
             AppFile = APP_FILE;
         }
 
-        /// <summary>
-        /// 主机名（可带端口）
-        /// </summary>
         public string Host { get; private set; }
-        /// <summary>
-        /// 更新文件在主机上的目录，以 / 结尾
-        /// </summary>
         public string RootPath { get; private set; }
-        /// <summary>
-        /// 更新文件目录的完整地址
-        /// </summary>
         public string WebUrl { get; private set; }
         public string VersionFile { get; private set; }
         public string AppFile { get; private set; }
@@ -55,9 +43,6 @@ namespace Client
 
     public static partial class SystemApp
     {
-        /// <summary>
-        /// 当前设置中的第一台更新服务器
-        /// </summary>
         public static UpdateWebInfo UpdateWeb
         {
             get
@@ -70,14 +55,8 @@ namespace Client
             }
         }
 
-        /// <summary>
-        /// 监视程序目录下 DownLoads 中的程序包文件
-        /// </summary>
         public static FileSystemWatcher UpdateFileWatcher { get; private set; }
 
-        /// <summary>
-        /// 建立 DownLoads 目录，并监视其中名为 hostData.UpdateAppFileName 的文件
-        /// </summary>
         public static void InitializeFileSystemWatcher(UpdateHostData hostData)
         {
             string directory = Path.Combine(Application.StartupPath, "DownLoads");
@@ -91,9 +70,6 @@ namespace Client
             };
         }
 
-        /// <summary>
-        /// 输入注册码，交给授权服务器注册；被拒绝时显示拒绝的原因
-        /// </summary>
         public static void InputRegister(string name)
         {
             string code;

@@ -360,7 +360,7 @@ namespace Client
             this.btnR1Browse.Location = new Point(142, 2);
             this.btnR1Browse.Size = new Size(28, 23);
             this.btnR1Browse.Text = "...";
-            this.btnR1Browse.Click += new EventHandler(this.btnR1Browse_Click);
+            this.btnR1Browse.Click += new EventHandler(this.btnRowBrowse_Click);
             this.cmbR1Unit.Location = new Point(172, 2);
             this.cmbR1Unit.Size = new Size(70, 23);
             this.txtR1Count.Location = new Point(244, 2);
@@ -379,7 +379,7 @@ namespace Client
             this.btnR2Browse.Location = new Point(142, 34);
             this.btnR2Browse.Size = new Size(28, 23);
             this.btnR2Browse.Text = "...";
-            this.btnR2Browse.Click += new EventHandler(this.btnR2Browse_Click);
+            this.btnR2Browse.Click += new EventHandler(this.btnRowBrowse_Click);
             this.cmbR2Unit.Location = new Point(172, 34);
             this.cmbR2Unit.Size = new Size(70, 23);
             this.txtR2Count.Location = new Point(244, 34);
@@ -398,7 +398,7 @@ namespace Client
             this.btnR3Browse.Location = new Point(142, 66);
             this.btnR3Browse.Size = new Size(28, 23);
             this.btnR3Browse.Text = "...";
-            this.btnR3Browse.Click += new EventHandler(this.btnR3Browse_Click);
+            this.btnR3Browse.Click += new EventHandler(this.btnRowBrowse_Click);
             this.cmbR3Unit.Location = new Point(172, 66);
             this.cmbR3Unit.Size = new Size(70, 23);
             this.txtR3Count.Location = new Point(244, 66);
@@ -417,7 +417,7 @@ namespace Client
             this.btnR4Browse.Location = new Point(142, 98);
             this.btnR4Browse.Size = new Size(28, 23);
             this.btnR4Browse.Text = "...";
-            this.btnR4Browse.Click += new EventHandler(this.btnR4Browse_Click);
+            this.btnR4Browse.Click += new EventHandler(this.btnRowBrowse_Click);
             this.cmbR4Unit.Location = new Point(172, 98);
             this.cmbR4Unit.Size = new Size(70, 23);
             this.txtR4Count.Location = new Point(244, 98);
@@ -436,7 +436,7 @@ namespace Client
             this.btnR5Browse.Location = new Point(152, 258);
             this.btnR5Browse.Size = new Size(28, 23);
             this.btnR5Browse.Text = "...";
-            this.btnR5Browse.Click += new EventHandler(this.btnR5Browse_Click);
+            this.btnR5Browse.Click += new EventHandler(this.btnRowBrowse_Click);
             this.cmbR5Unit.Location = new Point(182, 258);
             this.cmbR5Unit.Size = new Size(70, 23);
             this.txtR5Count.Location = new Point(254, 258);
@@ -455,7 +455,7 @@ namespace Client
             this.btnR6Browse.Location = new Point(152, 290);
             this.btnR6Browse.Size = new Size(28, 23);
             this.btnR6Browse.Text = "...";
-            this.btnR6Browse.Click += new EventHandler(this.btnR6Browse_Click);
+            this.btnR6Browse.Click += new EventHandler(this.btnRowBrowse_Click);
             this.cmbR6Unit.Location = new Point(182, 290);
             this.cmbR6Unit.Size = new Size(70, 23);
             this.txtR6Count.Location = new Point(254, 290);
@@ -573,6 +573,7 @@ namespace Client
             "按录入时间 降序",
             "按录入时间 升序"});
             this.cmbTimeRange.Location = new Point(58, 26);
+            this.cmbTimeRange.SelectedIndexChanged += new EventHandler(this.btnSearch_Click);
             this.cmbTimeRange.Size = new Size(160, 23);
             this.btnSearch.Location = new Point(226, 24);
             this.btnSearch.Size = new Size(110, 27);

@@ -140,41 +140,12 @@ namespace Client
             ChangeRowsCount();
         }
 
-        private void btnR1Browse_Click(object sender, EventArgs e)
-        {
-            BrowseGoods(0);
-        }
-
-        private void btnR2Browse_Click(object sender, EventArgs e)
-        {
-            BrowseGoods(1);
-        }
-
-        private void btnR3Browse_Click(object sender, EventArgs e)
-        {
-            BrowseGoods(2);
-        }
-
-        private void btnR4Browse_Click(object sender, EventArgs e)
-        {
-            BrowseGoods(3);
-        }
-
-        private void btnR5Browse_Click(object sender, EventArgs e)
-        {
-            BrowseGoods(4);
-        }
-
-        private void btnR6Browse_Click(object sender, EventArgs e)
-        {
-            BrowseGoods(5);
-        }
-
         /// <summary>
         /// 从保存的产品中选一个，填入该行的名称
         /// </summary>
-        private void BrowseGoods(int rowIndex)
+        private void btnRowBrowse_Click(object sender, EventArgs e)
         {
+            int rowIndex = Array.IndexOf(new[] { btnR1Browse, btnR2Browse, btnR3Browse, btnR4Browse, btnR5Browse, btnR6Browse }, sender);
             List<string> goods = EntityHelper.CreateHelper().FindNounList(new MyNounFilter
             {
                 NounTypes = new List<NounType> {NounType.产品}

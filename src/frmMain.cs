@@ -1043,6 +1043,7 @@ namespace Client
                 No = txtNo.Text.Trim(),
                 ReceiptTime = dtpDateTime.Value,
                 Customer = cmbCustomer.Text.Trim(),
+                Company = txtCompany.Text.Trim(),
                 Amount = txtAmount.Text.Trim().GetMyNullableFloat(),
                 AmountChinese = txtAmountHans.Text.Trim(),
                 People1 = cmbPeople1.Text.Trim(),

@@ -1,15 +1,13 @@
 #!/usr/bin/env python3
 """Licence-server stand-in (the real licence server is not available).
 
-Answers every request (GET or POST, any path) with a refusal:
-  {"Result": false, "Message": "<--message>"}
-so registration always fails with that text and no licence is ever issued.
+Answers every request (GET or POST, any path) with {"Result": false, "Message": "<--message>"},
+so registration always fails with that text.
 
 Usage:  python3 stubs/license_server.py [--port 8062] [--bind 127.0.0.1] [--message TEXT]
 
-The program's licence client posts to Config.db3 configs row "LicenseServer",
-default http://127.0.0.1:8062/ (the default port here). When nothing listens there the
-program treats it as a refusal too ("无法连接授权服务器").
+The program posts to Config.db3 configs row "LicenseServer", default http://127.0.0.1:8062/.
+With nothing listening, the program treats that as a refusal too ("无法连接授权服务器").
 """
 import argparse
 import json

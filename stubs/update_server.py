@@ -1,17 +1,16 @@
 #!/usr/bin/env python3
 """Update-server stand-in (the real update server is not available).
 
-A small HTTP server on loopback that answers what the program's update client asks for:
-  GET /version.txt          the file <root>/version.txt: the version on offer, e.g. "1.0.1"
-                            (delete it for "升级文件丢失", set it to the program's version
-                            1.0.0 or lower for "本机版本...", higher for "是否安装新的版本")
-  GET /ReceiptExpert.zip    a zip of the folder --app-dir, made in memory at start
-                            (the files the update puts into the program folder)
+Loopback HTTP server for the program's update client:
+  GET /version.txt          <root>/version.txt, the version on offer, e.g. "1.0.1"
+                            (delete it for "升级文件丢失", 1.0.0 or lower for "本机版本...",
+                            higher for "是否安装新的版本")
+  GET /ReceiptExpert.zip    zip of --app-dir, made at start
   GET .../GetLocationAction the host lookup: {"IP": "<--lookup-ip>", "Port": <--port>}
   anything else             a file under <root>, or 404
 
-It listens on the same port on 127.0.0.1 and 127.0.0.2 (--bind), because the lookup answers
-127.0.0.2: the program treats 127.0.0.1 in that answer as a failed lookup.
+Listens on 127.0.0.1 and 127.0.0.2 (--bind); the lookup answers 127.0.0.2 because
+the program treats 127.0.0.1 in that answer as a failed lookup.
 
 Usage:  python3 stubs/update_server.py [--port 8063] [--root stubs/update]
             [--app-dir stubs/update/ReceiptExpert] [--bind 127.0.0.1,127.0.0.2] [--lookup-ip 127.0.0.2]
@@ -20,7 +19,7 @@ Program settings that point at it (default port 8063):
   Setting.db3, ClientContent.CONFIG.UpdateHostUrls first line: http://127.0.0.1:8063/
   or Config.db3 configs row  GetLocationAction = http://127.0.0.1:8063/GetLocationAction
   (at start the lookup puts 127.0.0.2:8063 first in UpdateHostUrls).
-Stop it (nothing listening) to see "域名错误或者搬家升级中".
+Stop it to see "域名错误或者搬家升级中".
 """
 import argparse
 import io

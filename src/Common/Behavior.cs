@@ -7,9 +7,6 @@ namespace Common
 {
     public delegate void GetNewHostsHandler(List<string> newhosts);
 
-    /// <summary>
-    /// 程序的后台行为：向更新服务器查询更新服务器列表
-    /// </summary>
     public class Behavior
     {
         private static readonly object locker = new object();
@@ -33,10 +30,7 @@ namespace Common
         {
         }
 
-        /// <summary>
-        /// 得到更新服务器列表时发生（在后台线程上）。第一次订阅时开始查询，
-        /// 只有配置了 GetLocationAction 时才查询
-        /// </summary>
+        // 在后台线程上触发；第一次订阅时开始查询
         public event GetNewHostsHandler OnGetNewHosts
         {
             add

@@ -9,16 +9,11 @@ namespace Common
 {
     public class MyLicense
     {
-        /// <summary>
-        /// 授权码，没有时为空字符串
-        /// </summary>
+        // 没有时为空字符串
         public string License { get; set; }
     }
 
-    /// <summary>
-    /// 授权客户端：向授权服务器（configs 表 LicenseServer，默认 http://127.0.0.1:8062/）查询、注册。
-    /// 服务器以 JSON {"Result": true/false, "License": "...", "Message": "..."} 回答；连不上也算拒绝
-    /// </summary>
+    // 服务器回答 JSON {"Result": true/false, "License": "...", "Message": "..."}；连不上也算拒绝
     public class LicenseHelper
     {
         public const string DEFAULT_LICENSE_SERVER = "http://127.0.0.1:8062/";
@@ -34,9 +29,6 @@ namespace Common
         {
         }
 
-        /// <summary>
-        /// 本机保存的本产品授权（CustomConfig.Licenses 中第一个本产品前缀的授权）
-        /// </summary>
         public MyLicense CurrentLicense
         {
             get
@@ -56,9 +48,7 @@ namespace Common
             }
         }
 
-        /// <summary>
-        /// 询问服务器本机授权是否已被更换；更换时 newLicense 为新的授权码
-        /// </summary>
+        // 询问服务器本机授权是否已被更换
         public bool LicenseChange(out string newLicense)
         {
             newLicense = "";
@@ -73,9 +63,6 @@ namespace Common
             return true;
         }
 
-        /// <summary>
-        /// 用注册码注册；服务器同意时保存它发来的授权，否则 message 为拒绝的原因
-        /// </summary>
         public bool Register(string name, string code, out string message)
         {
             JObject answer = Ask("register", CurrentLicense.License, name, code, out message);
@@ -94,9 +81,6 @@ namespace Common
             return true;
         }
 
-        /// <summary>
-        /// 服务器同意时返回它的回答，否则返回 null 并给出原因
-        /// </summary>
         private JObject Ask(string action, string license, string name, string code, out string message)
         {
             Dictionary<string, string> data = new Dictionary<string, string>

@@ -11,75 +11,41 @@ using Client;
 
 namespace Common
 {
-    /// <summary>
-    /// 一台更新服务器：主机、根目录、版本文件名、程序包文件名
-    /// </summary>
     public class UpdateHostData
     {
-        /// <summary>
-        /// 主机名（可带端口），如 127.0.0.2:8063
-        /// </summary>
+        // 如 127.0.0.2:8063
         public string HostName { get; set; }
-        /// <summary>
-        /// 更新文件在主机上的目录，如 /
-        /// </summary>
+        // 主机上的目录，如 /
         public string HostRootPath { get; set; }
-        /// <summary>
-        /// 更新文件目录的完整地址，如 http://127.0.0.2:8063/
-        /// </summary>
+        // 如 http://127.0.0.2:8063/
         public string UpdateWebRootUrl { get; set; }
-        /// <summary>
-        /// 版本文件名，内容为版本号文字，如 1.0.1
-        /// </summary>
+        // 内容为版本号，如 1.0.1
         public string UpdateVersionFileName { get; set; }
-        /// <summary>
-        /// 程序包文件名（zip）
-        /// </summary>
         public string UpdateAppFileName { get; set; }
     }
 
     public enum UpdateVersionState
     {
-        /// <summary>
-        /// 服务器有新版本
-        /// </summary>
+        // 服务器有新版本
         HostNormal,
-        /// <summary>
-        /// 服务器连不上
-        /// </summary>
         HostOff,
-        /// <summary>
-        /// 本地程序文件不在
-        /// </summary>
         LocalLost,
-        /// <summary>
-        /// 服务器上没有版本文件
-        /// </summary>
+        // 服务器上没有版本文件
         HostLost,
-        /// <summary>
-        /// 本地版本不比服务器旧
-        /// </summary>
+        // 本地版本不比服务器旧
         LocalNew,
-        /// <summary>
-        /// 版本文件内容无法识别
-        /// </summary>
+        // 版本文件内容无法识别
         UnKnown
     }
 
     public static class MyFileHostHelper
     {
-        /// <summary>
-        /// 为给定的服务器创建助手（只用这一台服务器）
-        /// </summary>
         public static List<MyFileHostAssistant> CreateAssistant(UpdateHostData hostData)
         {
             return new List<MyFileHostAssistant> { new MyFileHostAssistant(hostData) };
         }
     }
 
-    /// <summary>
-    /// 与一台更新服务器对比版本、下载程序包
-    /// </summary>
     public class MyFileHostAssistant
     {
         public MyFileHostAssistant(UpdateHostData hostData)
@@ -94,32 +60,19 @@ namespace Common
 
         public UpdateHostData HostData { get; private set; }
 
-        /// <summary>
-        /// 更新文件目录的完整地址，以 / 结尾
-        /// </summary>
         public string HostRootPath { get; private set; }
 
-        /// <summary>
-        /// 程序包文件名
-        /// </summary>
         public string AppName
         {
             get { return HostData.UpdateAppFileName; }
         }
 
-        /// <summary>
-        /// 服务器上的版本（CheckServer 之后）
-        /// </summary>
+        // HostVersion、LocalVersion 在 CheckServer 之后才有值
         public string HostVersion { get; private set; }
 
-        /// <summary>
-        /// 本机程序的版本（CheckServer 之后）
-        /// </summary>
         public string LocalVersion { get; private set; }
 
-        /// <summary>
-        /// 要更新的程序目录
-        /// </summary>
+        // 要更新的程序目录
         public string DirectoryVersion { get; private set; }
 
         public UpdateVersionState CheckServer()
@@ -157,9 +110,6 @@ namespace Common
             return Normalize(host) > Normalize(local) ? UpdateVersionState.HostNormal : UpdateVersionState.LocalNew;
         }
 
-        /// <summary>
-        /// 下载文件到 localPath（目录不在时创建）
-        /// </summary>
         public void DownloadFile(string url, string localPath)
         {
             string directory = Path.GetDirectoryName(localPath);
@@ -171,9 +121,7 @@ namespace Common
             }
         }
 
-        /// <summary>
-        /// 1.0.1 与 1.0.1.0 视为同一版本
-        /// </summary>
+        // 1.0.1 与 1.0.1.0 视为同一版本
         private static Version Normalize(Version version)
         {
             return new Version(version.Major, version.Minor, Math.Max(version.Build, 0), Math.Max(version.Revision, 0));
@@ -182,9 +130,7 @@ namespace Common
 
     public static class NVersion
     {
-        /// <summary>
-        /// 把下载的程序包（zip）解压到程序目录，ProductConfigInitor.UPDATE_UPDATE_IGNORE_PATH 中的路径不动
-        /// </summary>
+        // 解压到程序目录，跳过 UPDATE_UPDATE_IGNORE_PATH 中的路径
         public static void UpdateProgram(string directoryVersion, string fileName)
         {
             string root = Path.GetFullPath(directoryVersion).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
@@ -207,7 +153,7 @@ namespace Common
                     Directory.CreateDirectory(Path.GetDirectoryName(target));
                     if (File.Exists(target))
                     {
-                        // 正在运行的程序文件不能覆盖，但可以改名：旧文件改为 .old 后再写新文件
+                        // 运行中的文件不能覆盖但可以改名：先改为 .old 再写新文件
                         string old = target + ".old";
                         if (File.Exists(old))
                             File.Delete(old);
