@@ -39,7 +39,7 @@ namespace Client
             return lstRemarks.Items.Cast<MyNoun>().Select(noun => noun.Name).ToArray();
         }
 
-        private void AddNoun(TextBox textBox, ListBox listBox, NounType nounType)
+        internal static void AddNoun(TextBox textBox, ListBox listBox, NounType nounType)
         {
             string name = textBox.Text.Trim();
             if (name.Length == 0)
@@ -61,7 +61,7 @@ namespace Client
             textBox.Focus();
         }
 
-        private void DeleteNoun(ListBox listBox, NounType nounType)
+        internal static void DeleteNoun(ListBox listBox, NounType nounType)
         {
             MyNoun noun = listBox.SelectedItem as MyNoun;
             if (noun == null)

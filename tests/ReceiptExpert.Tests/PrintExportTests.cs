@@ -106,6 +106,34 @@ namespace ReceiptExpert.Tests
         }
     }
 
+    public class NoPrinterTests
+    {
+        private static void Lpadmin(string arguments)
+        {
+            Process.Start(new ProcessStartInfo("lpadmin", arguments) { UseShellExecute = false }).WaitForExit();
+        }
+
+        [Fact]
+        public void PrintingWithNoPrinterInstalledIsRefused()
+        {
+            TestEnv.Open();
+            MyClientPaper paper = ClientContent.Paper_V_Use;
+            Lpadmin("-x PDF");
+            try
+            {
+                bool printed = true;
+                string message = string.Join("|", TestEnv.Answer(() => printed = MyPrinter.PrintRecord("PDF", paper, 0, new MyPrintRecord { No = "N1" }, true, AmountColumnStyle.普通金额列, true)));
+                Assert.False(printed);
+                Assert.Contains("没有安装打印机", message);
+            }
+            finally
+            {
+                Lpadmin("-p PDF -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd -E");
+                Lpadmin("-d PDF");
+            }
+        }
+    }
+
     public class ExportTests
     {
         private static void SaveAs(Form dialog, string path)
