@@ -248,35 +248,10 @@ namespace Client
             if (dialog.ShowDialog() != DialogResult.OK)
                 return;
 
-            InputBox countBox = new InputBox
-            {
-                Text = "最多保留的备份份数",
-                Value = Convert.ToString(CustomConfig.DbBackupSaveCount),
-                MaxLength = 4
-            };
-            if (countBox.ShowDialog() != DialogResult.OK)
+            int? count = AskPositiveNumber("最多保留的备份份数", CustomConfig.DbBackupSaveCount);
+            int? days = count == null ? null : AskPositiveNumber("备份保留的天数", CustomConfig.DbBackupSaveDays);
+            if (days == null)
                 return;
-            int count;
-            if (!int.TryParse(countBox.Value.GetMyText(), out count) || count <= 0)
-            {
-                MyMessageBox.ShowError("备份份数请填写大于 0 的整数");
-                return;
-            }
-
-            InputBox daysBox = new InputBox
-            {
-                Text = "备份保留的天数",
-                Value = Convert.ToString(CustomConfig.DbBackupSaveDays),
-                MaxLength = 4
-            };
-            if (daysBox.ShowDialog() != DialogResult.OK)
-                return;
-            int days;
-            if (!int.TryParse(daysBox.Value.GetMyText(), out days) || days <= 0)
-            {
-                MyMessageBox.ShowError("保留天数请填写大于 0 的整数");
-                return;
-            }
 
             Config.SetValue("dbBackupDir", dialog.SelectedPath);
             CustomConfig.DbBackupDir = dialog.SelectedPath;
@@ -285,6 +260,21 @@ namespace Client
             Config.SetValue("dbBackupSaveDays", days.ToString());
             CustomConfig.DbBackupSaveDays = days;
             MyMessageBox.ShowInformation("自动备份设置已保存");
+        }
+
+        /// <summary>
+        /// 输入一个大于 0 的整数；取消或填写有误时为 null
+        /// </summary>
+        private static int? AskPositiveNumber(string title, int? value)
+        {
+            InputBox box = new InputBox { Text = title, Value = Convert.ToString(value), MaxLength = 4 };
+            if (box.ShowDialog() != DialogResult.OK)
+                return null;
+            int number;
+            if (int.TryParse(box.Value.GetMyText(), out number) && number > 0)
+                return number;
+            MyMessageBox.ShowError("【" + title + "】请填写大于 0 的整数");
+            return null;
         }
 
         private void tsmi初始化数据库_Click(object sender, EventArgs e)
