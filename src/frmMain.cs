@@ -103,6 +103,18 @@ namespace Client
                 if (e.Alt)
                     btnSearch_Click(btnSearch, EventArgs.Empty);
             }
+
+            if (e.KeyCode == Keys.Q)
+            {
+                if (e.Control)
+                    btnEdit_Click(btnEdit, EventArgs.Empty);
+            }
+
+            if (e.KeyCode == Keys.W)
+            {
+                if (e.Control)
+                    btnDisabled_Click(btnDisabled, EventArgs.Empty);
+            }
         }
 
         private void frmMain_FormClosing(object sender, FormClosingEventArgs e)
@@ -160,9 +172,9 @@ namespace Client
 
         private void DataGridView1_SelectionChanged(object sender, EventArgs e)
         {
-            if (ckbClickShowDetail.Checked)
+            if (ckbClickShowDetail.Checked && dataGridView1.SelectedRows.Count > 0)
             {
-                btnSearch_Click(btnSearch, EventArgs.Empty);
+                tsmi查看明细_Click(tsmi查看明细, EventArgs.Empty);
             }
         }
 
@@ -381,35 +393,39 @@ namespace Client
             if (form.ShowDialog() == DialogResult.OK) {
                 string[] arrUnit = form.GetListUnits();
                 string[] arrRemark = form.GetListRemarks();
-
-                cmbR1Unit.Items.Clear();
-                cmbR2Unit.Items.Clear();
-                cmbR3Unit.Items.Clear();
-                cmbR4Unit.Items.Clear();
-                cmbR5Unit.Items.Clear();
-                cmbR6Unit.Items.Clear();
-
-                cmbR1Remark.Items.Clear();
-                cmbR2Remark.Items.Clear();
-                cmbR3Remark.Items.Clear();
-                cmbR4Remark.Items.Clear();
-                cmbR5Remark.Items.Clear();
-                cmbR6Remark.Items.Clear();
-
-                cmbR1Unit.Items.AddRange(arrUnit);
-                cmbR2Unit.Items.AddRange(arrUnit);
-                cmbR3Unit.Items.AddRange(arrUnit);
-                cmbR4Unit.Items.AddRange(arrUnit);
-                cmbR5Unit.Items.AddRange(arrUnit);
-                cmbR6Unit.Items.AddRange(arrUnit);
-
-                cmbR1Remark.Items.AddRange(arrRemark);
-                cmbR2Remark.Items.AddRange(arrRemark);
-                cmbR3Remark.Items.AddRange(arrRemark);
-                cmbR4Remark.Items.AddRange(arrRemark);
-                cmbR5Remark.Items.AddRange(arrRemark);
-                cmbR6Remark.Items.AddRange(arrRemark);
+                BindUnitRemark(arrUnit, arrRemark);
             }
+        }
+
+        private void BindUnitRemark(string[] arrUnit, string[] arrRemark)
+        {
+            cmbR1Unit.Items.Clear();
+            cmbR2Unit.Items.Clear();
+            cmbR3Unit.Items.Clear();
+            cmbR4Unit.Items.Clear();
+            cmbR5Unit.Items.Clear();
+            cmbR6Unit.Items.Clear();
+
+            cmbR1Remark.Items.Clear();
+            cmbR2Remark.Items.Clear();
+            cmbR3Remark.Items.Clear();
+            cmbR4Remark.Items.Clear();
+            cmbR5Remark.Items.Clear();
+            cmbR6Remark.Items.Clear();
+
+            cmbR1Unit.Items.AddRange(arrUnit);
+            cmbR2Unit.Items.AddRange(arrUnit);
+            cmbR3Unit.Items.AddRange(arrUnit);
+            cmbR4Unit.Items.AddRange(arrUnit);
+            cmbR5Unit.Items.AddRange(arrUnit);
+            cmbR6Unit.Items.AddRange(arrUnit);
+
+            cmbR1Remark.Items.AddRange(arrRemark);
+            cmbR2Remark.Items.AddRange(arrRemark);
+            cmbR3Remark.Items.AddRange(arrRemark);
+            cmbR4Remark.Items.AddRange(arrRemark);
+            cmbR5Remark.Items.AddRange(arrRemark);
+            cmbR6Remark.Items.AddRange(arrRemark);
         }
 
         private void tsmi产品设置_Click(object sender, EventArgs e)
@@ -1124,6 +1140,7 @@ namespace Client
         private void BindRecord(MyPrintRecord record)
         {
             cmbCustomer.Text = record.Customer;
+            txtCompany.Text = record.Company;
             txtNo.Text = record.No;
             dtpDateTime.Value = record.ReceiptTime;
             cmbR1Unit.Text = record.Details[0].Unit;
@@ -1190,6 +1207,8 @@ namespace Client
 
                 cmbPeople1.Items.AddRange(virtualIndex.Return.Where(o => o.NounType == NounType.总结).ToArray());
                 cmbPeople2.Items.AddRange(virtualIndex.Return.Where(o => o.NounType == NounType.工作).ToArray());
+                BindUnitRemark(virtualIndex.Return.Where(o => o.NounType == NounType.单位).Select(o => o.Name).ToArray(),
+                    virtualIndex.Return.Where(o => o.NounType == NounType.备注).Select(o => o.Name).ToArray());
             });
         }
 

@@ -152,7 +152,7 @@ INSERT INTO users (Name, Password) SELECT 'admin', 'admin' WHERE NOT EXISTS (SEL
             table.Columns.Add("No", typeof(string));
             table.Columns.Add("ReceiptTime", typeof(DateTime));
             table.Columns.Add("Customer", typeof(string));
-            table.Columns.Add("Amount", typeof(double));
+            table.Columns.Add("Amount", typeof(float));
             table.Columns.Add("People1", typeof(string));
             table.Columns.Add("People2", typeof(string));
             table.Columns.Add("People3", typeof(string));

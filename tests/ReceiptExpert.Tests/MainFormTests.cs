@@ -164,9 +164,9 @@ namespace ReceiptExpert.Tests
             using (MainWindow main = new MainWindow())
             {
                 EntityHelper.CreateHelper().ClearRecords();
-                string a = main.SaveReceipt("甲", new DateTime(2026, 1, 3), new[] { 1.0, 10 });
+                string a = main.SaveReceipt("甲", new DateTime(2026, 1, 3), new[] { 7, 12.3 }, new[] { 6, 1.5 });
                 string b = main.SaveReceipt("乙", new DateTime(2026, 1, 1), new[] { 1.0, 20 });
-                string c = main.SaveReceipt("丙", new DateTime(2026, 1, 2), new[] { 1.0, 40 });
+                string c = main.SaveReceipt("丙", new DateTime(2026, 1, 2), new[] { 1.0, 41.7 });
                 ComboBox range = main.Get<ComboBox>("cmbTimeRange");
                 Func<string[]> listed = () => main.Get<DataGridView>("dataGridView1").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value.ToString()).ToArray();
                 range.SelectedIndex = 0;
@@ -182,14 +182,49 @@ namespace ReceiptExpert.Tests
                 main.Select(b);
                 main.Click("tsmi作废_Click");
                 Assert.Equal(1, EntityHelper.CreateHelper().FindRecord(b).Return.State);
-                Assert.Equal("作废1笔；当前实际3笔；有效金额50", main.Text("txtTitle"));
+                Assert.Equal("作废1笔；当前实际3笔；有效金额136.8", main.Text("txtTitle"));
+                Assert.Equal("95.1", main.Get<DataGridView>("dataGridView1").Rows[0].Cells[3].FormattedValue);
 
                 main.Select(c);
                 main.Click("tsmi删除_Click");
                 Assert.Null(EntityHelper.CreateHelper().FindRecord(c).Return);
                 Assert.Equal(0, EntityHelper.Database.Query("SELECT * FROM record_details WHERE No = @p0", c).Rows.Count);
                 Assert.Equal(new[] { a, b }, listed());
-                Assert.Equal("作废1笔；当前实际2笔；有效金额10", main.Text("txtTitle"));
+                Assert.Equal("作废1笔；当前实际2笔；有效金额95.1", main.Text("txtTitle"));
+            }
+        }
+
+        [Fact]
+        public void ShownReceiptBringsItsCompany()
+        {
+            using (MainWindow main = new MainWindow())
+            {
+                main.Set("txtCompany", "甲单位");
+                string a = main.SaveReceipt("甲", DateTime.Now, new[] { 1.0, 1 });
+                main.Set("txtCompany", "乙单位");
+                string b = main.SaveReceipt("乙", DateTime.Now, new[] { 1.0, 2 });
+                main.Select(b);
+                main.Click("tsmi查看明细_Click");
+                main.Select(a);
+                main.Click("tsmi查看明细_Click");
+                Assert.Equal("甲单位", main.Text("txtCompany"));
+            }
+        }
+
+        [Fact]
+        public void TickedClickShowDetailFillsTheFormAndKeepsTheList()
+        {
+            using (MainWindow main = new MainWindow())
+            {
+                string a = main.SaveReceipt("单击客户", DateTime.Now, new[] { 2.0, 3 });
+                main.SaveReceipt("别的客户", DateTime.Now, new[] { 1.0, 1 });
+                DataGridView grid = main.Get<DataGridView>("dataGridView1");
+                int rows = grid.Rows.Count;
+                main.Get<CheckBox>("ckbClickShowDetail").Checked = true;
+                Assert.Equal("", string.Join("|", TestEnv.Answer(() => main.Select(a))));
+                Assert.Equal(a, main.Text("txtNo"));
+                Assert.Equal("单击客户", main.Text("cmbCustomer"));
+                Assert.Equal(rows, grid.Rows.Count);
             }
         }
 
