@@ -167,6 +167,8 @@ namespace Client
 
         public static void Restore(string file)
         {
+            // 先确认所选文件能以本程序的密码打开、并有收据表，再替换当前数据库
+            new SqliteDb(file, ProductConfigInitor.DATABASE_PASSWORD).ExecuteScalar("SELECT COUNT(*) FROM records");
             File.Copy(file, ClientContent.MainDataBase, true);
             ProductConfigInitor.SetDatabase(ClientContent.MainDataBase);
         }

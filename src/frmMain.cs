@@ -697,6 +697,7 @@ namespace Client
                     {
                         sheet = workbook.GetSheetAt(0);
                         cellStyle = GetCellStyle();
+                        var row1Update = 1;
                         records.DoItem(r =>
                             r.Details.Select(o => new
                             {
@@ -713,7 +714,7 @@ namespace Client
                                 o.Price
                             }).DoItem(o =>
                             {
-                                var row = sheet.CreateRow(0);
+                                var row = sheet.CreateRow(row1Update++);
                                 var cell = row.CreateCell(0);
                                 cell.SetCellValue(o.Text);
                                 cell.CellStyle = cellStyle;
@@ -830,10 +831,11 @@ namespace Client
                     path = @"C:\Users\Administrator\Documents\我的云图\数据产品贸易.xlsx";
                     sheet = workbook.GetSheetAt(0);
                     cellStyle = GetCellStyle();
+                    var row3Cloud = 1;
                     records.DoItem(r =>
                         r.Details.DoItem(o =>
                         {
-                            var row = sheet.CreateRow(0);
+                            var row = sheet.CreateRow(row3Cloud++);
                             if (row != null)
                             {
                                 var cell = row.CreateCell(0);

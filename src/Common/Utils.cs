@@ -16,8 +16,8 @@ namespace Common
         /// </summary>
         public static bool IsRunInTempPath()
         {
-            string temp = Path.GetFullPath(Path.GetTempPath()).TrimEnd(Path.DirectorySeparatorChar);
-            return Path.GetFullPath(Application.StartupPath).StartsWith(temp, StringComparison.OrdinalIgnoreCase);
+            string temp = Path.GetFullPath(Path.GetTempPath()).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            return (Path.GetFullPath(Application.StartupPath) + Path.DirectorySeparatorChar).StartsWith(temp, StringComparison.OrdinalIgnoreCase);
         }
 
         public static string Join(List<string> list, string separator)

@@ -184,6 +184,40 @@ namespace ReceiptExpert.Tests
         }
 
         [Fact]
+        public void DesktopAndCloudWaysWriteARowPerDetailBelowTheHeader()
+        {
+            using (MainWindow main = new MainWindow())
+            {
+                string a = main.SaveReceipt("导出丁", DateTime.Now, new[] { 3, 12.5 }, new[] { 2.0, 7 });
+                main.Select(a);
+                string cwd = Environment.CurrentDirectory;
+                Environment.CurrentDirectory = TestEnv.Dir;
+                try
+                {
+                    // As the README says for Mono: the literal file for File.Exists, the folders for the writes
+                    Directory.CreateDirectory("C:/Users/Administrator/Desktop");
+                    Directory.CreateDirectory("C:/Users/Administrator/Documents/我的云图");
+                    Process.Start(new ProcessStartInfo("touch", @"'C:\Users\Administrator\Desktop\收据模板.xlsx'") { UseShellExecute = false }).WaitForExit();
+                    Export(main, 1, "x", null);
+                    Export(main, 3, "x", null);
+                    foreach (string path in new[] { "C:/Users/Administrator/Desktop/收据模板.xlsx", "C:/Users/Administrator/Documents/我的云图/数据产品贸易.xlsx" })
+                        using (FileStream stream = File.OpenRead(path))
+                        {
+                            ISheet sheet = new XSSFWorkbook(stream).GetSheetAt(0);
+                            Assert.Equal("编号", sheet.GetRow(0).GetCell(1).StringCellValue);
+                            Assert.Equal(6, sheet.LastRowNum);
+                            Assert.Equal("货品2", sheet.GetRow(2).GetCell(7).StringCellValue);
+                            Assert.All(Enumerable.Range(1, 6).Select(sheet.GetRow), r => Assert.Equal(a, r.GetCell(1).StringCellValue));
+                        }
+                }
+                finally
+                {
+                    Environment.CurrentDirectory = cwd;
+                }
+            }
+        }
+
+        [Fact]
         public void EmptyChoiceOrMissingTemplateIsReported()
         {
             using (MainWindow main = new MainWindow())

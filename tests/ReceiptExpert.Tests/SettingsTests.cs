@@ -90,6 +90,10 @@ namespace ReceiptExpert.Tests
             {
                 string no = main.SaveReceipt("备份客户", DateTime.Now, new[] { 1.0, 3 });
                 string file = DbBackup.Backup(Path.Combine(TestEnv.Dir, "manual"));
+                string notes = Path.Combine(TestEnv.Dir, "notes.db3");
+                File.WriteAllText(notes, "不是数据库");
+                Assert.ThrowsAny<Exception>(() => DbBackup.Restore(notes));
+                Assert.Equal("备份客户", EntityHelper.CreateHelper().FindRecord(no).Return.Customer);
                 EntityHelper.CreateHelper().FindRecord(no).Return.Delete();
                 Assert.Null(EntityHelper.CreateHelper().FindRecord(no).Return);
                 DbBackup.Restore(file);
