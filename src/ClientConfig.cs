@@ -25,6 +25,10 @@ namespace Client
         public double LineWidth { get; set; } = 1;
         public string CustomLine1 { get; set; } = "";
         public bool ShowPageBorder { get; set; }
+        /// <summary>
+        /// 纸张边距，单位 1/100 英寸
+        /// </summary>
+        public Margins Margins { get; set; } = new Margins(30, 30, 30, 30);
     }
 
     /// <summary>
@@ -72,7 +76,7 @@ namespace Client
         }
 
         /// <summary>
-        /// 正在使用的纸张：保存的纸张，否则第一种，没有打印机时为 A4
+        /// 正在使用的纸张（带保存的边距）：保存的纸张，否则打印机的默认纸张，否则第一种，没有打印机时为 A4
         /// </summary>
         public static MyClientPaper Paper_V_Use
         {
@@ -80,9 +84,15 @@ namespace Client
             {
                 Dictionary<string, MyClientPaper> papers = Papers;
                 MyClientPaper paper;
-                if (CONFIG.PrintSetting.PaperName != null && papers.TryGetValue(CONFIG.PrintSetting.PaperName, out paper))
-                    return paper;
-                return papers.Values.FirstOrDefault() ?? new MyClientPaper { Name = "A4", Width = 827, Height = 1169 };
+                if (CONFIG.PrintSetting.PaperName == null || !papers.TryGetValue(CONFIG.PrintSetting.PaperName, out paper))
+                {
+                    PrinterSettings printer = new PrinterSettings();
+                    MyPrinter.SetPrinter(printer, CONFIG.PrintSetting.PrinterName);
+                    if (papers.Count == 0 || !papers.TryGetValue(printer.DefaultPageSettings.PaperSize.PaperName, out paper))
+                        paper = papers.Values.FirstOrDefault() ?? new MyClientPaper { Name = "A4", Width = 827, Height = 1169 };
+                }
+                paper.Margins = CONFIG.PrintSetting.Margins;
+                return paper;
             }
         }
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
+using System.Linq;
 using Common;
 using Entity;
 
@@ -109,6 +110,15 @@ namespace Client
             return Math.Min(paper.Width, paper.Height) >= 580 && Math.Max(paper.Width, paper.Height) >= 820;
         }
 
+        // 未安装的打印机名不能赋值（Mono 下会出错），此时用默认打印机
+        public static void SetPrinter(PrinterSettings settings, string printerName)
+        {
+            if (PrinterSettings.InstalledPrinters.Cast<string>().Contains(printerName))
+            {
+                settings.PrinterName = printerName;
+            }
+        }
+
         public static bool PrintRecord(string printerName, MyClientPaper paper, int printSpeed, MyPrintRecord record, bool showTime, AmountColumnStyle style, bool zero2XingQi)
         {
             if (PrinterSettings.InstalledPrinters.Count == 0)
@@ -120,14 +130,7 @@ namespace Client
             {
                 using (PrintDocument document = new PrintDocument())
                 {
-                    // 未安装的打印机名不能赋值（Mono 下会出错），此时用默认打印机
-                    foreach (string installed in PrinterSettings.InstalledPrinters)
-                    {
-                        if (installed == printerName)
-                        {
-                            document.PrinterSettings.PrinterName = printerName;
-                        }
-                    }
+                    SetPrinter(document.PrinterSettings, printerName);
                     document.DocumentName = PrintType.GetReceiptLabel(record) + " " + record.No;
                     document.DefaultPageSettings.PaperSize = paper.PaperSize;
                     if (printSpeed > 0)
@@ -192,12 +195,12 @@ namespace Client
             using (Font titleFont = new Font(font.FontFamily, font.Size * 1.8f, FontStyle.Bold))
             using (Pen pen = new Pen(Color.Black, (float)(setting.LineWidth / 3.0)))
             {
-                // 单位 1/100 英寸，四边各留 0.3 英寸
-                float margin = 30f;
-                float left = e.PageBounds.Left + margin;
-                float right = e.PageBounds.Right - margin;
+                // 单位 1/100 英寸，左、右、上按纸张的边距留白
+                Margins margins = ClientContent.Paper_V_Use.Margins;
+                float left = e.PageBounds.Left + margins.Left;
+                float right = e.PageBounds.Right - margins.Right;
                 float width = right - left;
-                float y = e.PageBounds.Top + margin;
+                float y = e.PageBounds.Top + margins.Top;
                 float lineHeight = font.GetHeight(100f);
                 float titleHeight = titleFont.GetHeight(100f);
 

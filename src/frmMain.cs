@@ -270,6 +270,8 @@ namespace Client
                         dialog.BringToFront();
                         if (autoPrint)
                         {
+                            MyPrinter.SetPrinter(obj.PrinterSettings, ClientContent.CONFIG.PrintSetting.PrinterName);
+                            obj.DefaultPageSettings.PaperSize = ClientContent.Paper_V_Use.PaperSize;
                             obj.Print();
                             EntityHelper.CreateHelper().FindRecord(record.No).Do(obj2 => obj2.Record
                                 .Filter(obj3 => obj3.State == 1)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.Globalization;
 using System.Windows.Forms;
 using Common;
 using Entity;
@@ -116,10 +117,15 @@ namespace Client
                     }
                     else
                     {
-                        cmbPaper.SelectedIndex = 0;
+                        cmbPaper.SelectedItem = ClientContent.Paper_V_Use.Name;
                     }
                 }
             }
+            Margins margins = ClientContent.Paper_V_Use.Margins;
+            txtMarginTop.Text = margins.Top.ToString();
+            txtMarginBottom.Text = margins.Bottom.ToString();
+            txtMarginLeft.Text = margins.Left.ToString();
+            txtMarginRight.Text = margins.Right.ToString();
             ckbShowTime.Checked = ClientContent.CONFIG.PrintSetting.ShowTime;
             // The saved enum value is used directly as the list index, so the combo items must
             // stay in the same order as AmountColumnStyle.
@@ -142,6 +148,16 @@ namespace Client
 
         private void txtMargin_TextChanged(object sender, EventArgs e)
         {
+            // 不是数字时边距不变
+            int value;
+            if (int.TryParse(((TextBox)sender).Text, NumberStyles.None, null, out value))
+            {
+                Margins margins = ClientContent.Paper_V_Use.Margins;
+                if (sender == txtMarginTop) margins.Top = value;
+                if (sender == txtMarginBottom) margins.Bottom = value;
+                if (sender == txtMarginLeft) margins.Left = value;
+                if (sender == txtMarginRight) margins.Right = value;
+            }
             this.Preview();
         }
 

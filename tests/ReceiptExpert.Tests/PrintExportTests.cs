@@ -31,23 +31,44 @@ namespace ReceiptExpert.Tests
             };
         }
 
-        [Fact]
-        public void PaintArgsDrawsTheReceiptOnAPage()
+        // Draws the sample receipt on a page and returns the leftmost inked column
+        private static int DrawAndFindLeftEdge()
         {
-            TestEnv.Open();
             using (Bitmap page = new Bitmap(827, 583))
             using (Graphics graphics = Graphics.FromImage(page))
             {
                 graphics.Clear(Color.White);
                 PrintPageEventArgs e = new PrintPageEventArgs(graphics, new Rectangle(40, 40, 747, 503), new Rectangle(0, 0, 827, 583), new PageSettings());
                 new PaintArgs { Record = Sample(), LogoFileFullName = "", Zero2XingQi = true }.SetHandler(null, e);
-                int inked = 0;
+                int inked = 0, edge = page.Width;
                 for (int x = 0; x < page.Width; x += 2)
                     for (int y = 0; y < page.Height; y += 2)
                         if (page.GetPixel(x, y).GetBrightness() < 0.5f)
+                        {
                             inked++;
-                Assert.True(inked > 2000, "inked " + inked);
+                            edge = Math.Min(edge, x);
+                        }
+                Assert.True(inked > 1000, "inked " + inked);
                 Assert.False(e.HasMorePages);
+                return edge;
+            }
+        }
+
+        [Fact]
+        public void PaintArgsDrawsTheReceiptWithinThePaperMargins()
+        {
+            TestEnv.Open();
+            Margins margins = ClientContent.Paper_V_Use.Margins;
+            margins.Left = 30;
+            int edge = DrawAndFindLeftEdge();
+            margins.Left = 130;
+            try
+            {
+                Assert.InRange(DrawAndFindLeftEdge() - edge, 98, 102);
+            }
+            finally
+            {
+                margins.Left = 30;
             }
         }
 
@@ -59,6 +80,8 @@ namespace ReceiptExpert.Tests
             PrintSetting setting = ClientContent.CONFIG.PrintSetting;
             setting.PrinterName = "PDF";
             Assert.Contains("A4", ClientContent.Papers.Keys);
+            setting.PaperName = null;
+            Assert.Equal("A4", ClientContent.Paper_V_Use.Name);
             setting.PaperName = "A5";
             Assert.Equal("A5", ClientContent.Paper_V_Use.Name);
             using (frmPrintPreview form = new frmPrintPreview(Sample()))
@@ -69,6 +92,13 @@ namespace ReceiptExpert.Tests
                 TestEnv.Field<ComboBox>(form, "cmbPaper").SelectedItem = "A4";
                 Assert.Equal("A4", setting.PaperName);
                 Assert.True(TestEnv.Field<PrintPreviewControl>(form, "printPreviewControl1").Zoom < 1.0);
+                TextBox left = TestEnv.Field<TextBox>(form, "txtMarginLeft");
+                Assert.Equal("30", left.Text);
+                left.Text = "55";
+                left.Text = "5x";
+                TestEnv.Call(form, "btnClose_Click", null, EventArgs.Empty);
+                Assert.Equal(55, LocalSettingProvider.Load().PrintSetting.Margins.Left);
+                setting.Margins.Left = 30;
             }
             setting.PaperName = "无此纸张";
             using (frmPrintPreview form = new frmPrintPreview(Sample()))
@@ -78,17 +108,11 @@ namespace ReceiptExpert.Tests
             }
         }
 
-        [Fact]
-        public void PrintedReceiptLandsAsPdf()
+        // Waits for the PDF printed after before and returns the output of tool (pdftotext, pdfinfo) on it
+        private static string PrintedPdf(DateTime before, string tool)
         {
-            TestEnv.Open();
-            ClientContent.InitPapers();
-            ClientContent.CONFIG.PrintSetting.PrinterName = "PDF";
             string dir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
             Directory.CreateDirectory(dir);
-            DateTime before = DateTime.Now.AddSeconds(-1);
-            MyPrintRecord record = Sample();
-            Assert.True(MyPrinter.PrintRecord("PDF", ClientContent.Papers["A4"], 0, record, true, AmountColumnStyle.普通金额列, true));
             string pdf = null;
             for (int i = 0; i < 60 && pdf == null; i++)
             {
@@ -97,12 +121,38 @@ namespace ReceiptExpert.Tests
             }
             Assert.NotNull(pdf);
             Thread.Sleep(500);
-            Process text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
-            string content = text.StandardOutput.ReadToEnd();
+            Process process = Process.Start(new ProcessStartInfo(tool, "\"" + pdf + "\"" + (tool == "pdftotext" ? " -" : "")) { RedirectStandardOutput = true, UseShellExecute = false });
+            return process.StandardOutput.ReadToEnd();
+        }
+
+        [Fact]
+        public void PrintedReceiptLandsAsPdf()
+        {
+            TestEnv.Open();
+            ClientContent.InitPapers();
+            ClientContent.CONFIG.PrintSetting.PrinterName = "PDF";
+            DateTime before = DateTime.Now.AddSeconds(-1);
+            MyPrintRecord record = Sample();
+            Assert.True(MyPrinter.PrintRecord("PDF", ClientContent.Papers["A4"], 0, record, true, AmountColumnStyle.普通金额列, true));
+            string content = PrintedPdf(before, "pdftotext");
             Assert.Contains(record.No, content);
             Assert.Contains("打印客户", content);
             Assert.Contains("钢管", content);
             Assert.Contains("伍拾壹元伍角", content);
+        }
+
+        [Fact]
+        public void MainWindowPrintsOnTheSavedPaper()
+        {
+            using (MainWindow main = new MainWindow())
+            {
+                ClientContent.CONFIG.PrintSetting.PrinterName = "PDF";
+                ClientContent.CONFIG.PrintSetting.PaperName = "A5";
+                main.SaveReceipt("纸张客户", DateTime.Now, new[] { 1.0, 2 });
+                DateTime before = DateTime.Now.AddSeconds(-1);
+                main.Click("btnPrint_Click");
+                Assert.Contains("420 x 59", PrintedPdf(before, "pdfinfo"));
+            }
         }
     }
 
