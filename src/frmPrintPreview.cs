@@ -107,7 +107,7 @@ namespace Client
             {
                 // Same restore rule as for the printer: a saved paper that is missing from
                 // ClientContent.Papers is added in brackets, and an empty saved name selects the
-                // first paper.
+                // paper in use (the printer's default paper).
                 cmbPaper.SelectedItem = ClientContent.CONFIG.PrintSetting.PaperName;
                 if (cmbPaper.SelectedIndex < 0)
                 {
