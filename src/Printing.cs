@@ -195,8 +195,8 @@ namespace Client
             using (Font titleFont = new Font(font.FontFamily, font.Size * 1.8f, FontStyle.Bold))
             using (Pen pen = new Pen(Color.Black, (float)(setting.LineWidth / 3.0)))
             {
-                // 单位 1/100 英寸，左、右、上按纸张的边距留白
-                Margins margins = ClientContent.Paper_V_Use.Margins;
+                // 单位 1/100 英寸，左、右、上按纸张的边距（保存在打印设置中）留白
+                Margins margins = setting.Margins;
                 float left = e.PageBounds.Left + margins.Left;
                 float right = e.PageBounds.Right - margins.Right;
                 float width = right - left;
