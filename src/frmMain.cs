@@ -435,7 +435,7 @@ namespace Client
             if (new AddGoodsForm().ShowDialog() == DialogResult.OK)
                 EntityHelper.CreateHelper().FindNounList(new MyNounFilter
                 {
-                    NounTypes = new List<NounType> {NounType.产品}
+                    NounTypes = new List<NounType> {NounType.客户}
                 }, virtualIndex => listCustomers = virtualIndex.Return);
         }
 
@@ -619,14 +619,14 @@ namespace Client
                     string path = null;
                     var sheet = workbook.GetSheetAt(0);
                     var cellStyle = GetCellStyle();
+                    int rowIndex = 1;
                     foreach (MyPrintRecord record2 in records)
                     {
-                        int rowIndex = 1;
                         record2.Details.DoItem(detail =>
                         {
                             try
                             {
-                                var row = sheet.CreateRow(rowIndex);
+                                var row = sheet.CreateRow(rowIndex++);
 
                                 var cell = row.CreateCell(0);
                                 cell.SetCellValue("青禾平台对账单" + "\n" +
@@ -685,12 +685,16 @@ namespace Client
                         MyMessageBox.ShowBalloonTip(
                             $"一次{records.Length * 7}行数据， 耗时{records.Length * 7 / 8}-{records.Length * 7 / 8 + 5}秒以上，请耐心等待收据数据上载完成，期间其它有关腾讯的操作都请耐心等待！等收据返回且数据没有错误后，再进行其它操作。将数据分批可以解决问题~");
                     }
-                      
+
+                    using (SaveFileDialog saveDialog = new SaveFileDialog { Filter = "Excel文件|*.xlsx", FileName = "收据导出.xlsx" })
+                        if (saveDialog.ShowDialog() == DialogResult.OK)
+                            using (FileStream stream = new FileStream(saveDialog.FileName, FileMode.Create, FileAccess.ReadWrite))
+                                workbook.Write(stream);
                     break;
                 case 1:
                     if (MyMessageBox.ShowQuest("继续操作之前，请先确认收据模板已经在桌面关闭，是否继续？") != DialogResult.Yes)
                         break;
-                    path = @"C:\Users\Administrator\Desktop\收据模板.xlsx";
+                    path = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + @"\收据模板.xlsx";
                     if (!File.Exists(path))
                     {
                         MyMessageBox.ShowError("找不到文件:" + path);
@@ -830,7 +834,7 @@ namespace Client
                 case 3:
                     if (MyMessageBox.ShowQuest("继续操作之前,请先确认【我的云图】已经在桌面关闭，是否继续？") != DialogResult.Yes)
                         break;
-                    path = @"C:\Users\Administrator\Documents\我的云图\数据产品贸易.xlsx";
+                    path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + @"\我的云图\数据产品贸易.xlsx";
                     sheet = workbook.GetSheetAt(0);
                     cellStyle = GetCellStyle();
                     var row3Cloud = 1;
@@ -1077,16 +1081,18 @@ namespace Client
 
         private bool CheckInput()
         {
-            return !txtNo.Text.Trim().IsDoNOE() && MyMessageBox.ShowError(cmbPeople1, cmbPeople2, cmbPeople1);
+            return !txtNo.Text.Trim().IsDoNOE() && MyMessageBox.ShowError(cmbPeople1, cmbPeople2, cmbPeople3);
         }
 
         public static bool SaveRecord(MyPrintRecord record, bool showSuccessTip = true)
         {
-            EntityHelper
+            bool saved = EntityHelper
                 .CreateHelper()
-                .SaveRecord(record)
-                .Filter(o => showSuccessTip)
+                .SaveRecord(record);
+            saved.Filter(o => showSuccessTip)
                 .Do(_ => MyMessageBox.ShowHintMessage("【" + record.No + "】保存成功"));
+            if (!saved)
+                return false;
             //保存历史数据
             AutoSaveInfo(record);
             Instance.SearchHistory();

@@ -182,11 +182,11 @@ namespace Client
 
         private void btnSizeSmall_Click(object sender, EventArgs e)
         {
-            // Mirror of btnSizeBig_Click: subtract 0.02 or divide by 1.1, so one click in and one
-            // click out returns to the same zoom.
+            // Mirror of btnSizeBig_Click: subtract 0.02 (down to 0.02, as the zoom must stay above
+            // zero) or divide by 1.1, so one click in and one click out returns to the same zoom.
             if (MyPrinter.GetPrintSizeKind(ClientContent.Paper_V_Use) == PrintSizeKind.Stable)
             {
-                printPreviewControl1.Zoom -= 0.02;
+                printPreviewControl1.Zoom = Math.Max(printPreviewControl1.Zoom - 0.02, 0.02);
             }
             else
             {
@@ -338,15 +338,15 @@ namespace Client
                 float num = (float)ClientContent.CONFIG.PrintSetting.LineWidth;
                 using (Graphics graphics = printPreviewControl1.CreateGraphics())
                 {
-                    // With document units, one unit is 1/300 inch, and the rectangle uses the
-                    // paper's width and height in those units.
+                    // With document units, one unit is 1/300 inch, so the paper's width and height
+                    // (hundredths of an inch) are multiplied by 3.
                     graphics.PageUnit = GraphicsUnit.Document;
                     if (ClientContent.CONFIG.PrintSetting.ShowPageBorder && num > 1f)
                     {
-                        using (Pen pen = new Pen(new SolidBrush(Color.Black)))
+                        using (Pen pen = new Pen(Color.Black))
                         {
                             pen.Width = (float)ClientContent.CONFIG.PrintSetting.LineWidth;
-                            graphics.DrawRectangle(pen, new Rectangle(0, 0, ClientContent.Paper_V_Use.PaperSize.Width, ClientContent.Paper_V_Use.PaperSize.Height));
+                            graphics.DrawRectangle(pen, new Rectangle(0, 0, ClientContent.Paper_V_Use.PaperSize.Width * 3, ClientContent.Paper_V_Use.PaperSize.Height * 3));
                         }
                     }
                 }
@@ -380,6 +380,7 @@ namespace Client
                 ClientContent.CONFIG.Save();
                 this.Preview();
             }
+            lineWidthForm.Dispose();
         }
 
         private void btnText_Click(object sender, EventArgs e)
@@ -395,6 +396,7 @@ namespace Client
                 ClientContent.CONFIG.Save();
                 this.Preview();
             }
+            inputBox.Dispose();
         }
 
         protected override void Dispose(bool disposing)

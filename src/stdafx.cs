@@ -452,9 +452,9 @@ namespace Client
                 {
                     DataTable dt = Config.GetDataTableBySql("select * from configs where key='ShowBeginUse'");
                     bool a = true;
-                    if (dt.Rows.Count > 0 && dt.Rows[0]["value"].ToString() == "1")
+                    if (dt.Rows.Count > 0 && dt.Rows[0]["value"].ToString() != "1")
                     {
-                        a = true;
+                        a = false;
                     }
                     showBeginUse = a;
                 }

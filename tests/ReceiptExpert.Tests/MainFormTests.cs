@@ -54,6 +54,7 @@ namespace ReceiptExpert.Tests
             Get<DateTimePicker>("dtpDateTime").Value = receiptTime;
             Set("cmbPeople1", "张三");
             Set("cmbPeople2", "李四");
+            Set("cmbPeople3", "王五");
             for (int i = 0; i < rows.Length; i++)
             {
                 Set("txtR" + (i + 1) + "Name", "货品" + (i + 1));

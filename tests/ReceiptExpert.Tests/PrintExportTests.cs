@@ -89,6 +89,10 @@ namespace ReceiptExpert.Tests
                 form.Show();
                 Assert.Equal("A5", TestEnv.Field<ComboBox>(form, "cmbPaper").Text);
                 Assert.Equal(1.0, TestEnv.Field<PrintPreviewControl>(form, "printPreviewControl1").Zoom);
+                TestEnv.Field<PrintPreviewControl>(form, "printPreviewControl1").Zoom = 0.03;
+                TestEnv.Call(form, "btnSizeSmall_Click", null, EventArgs.Empty);
+                TestEnv.Call(form, "btnSizeSmall_Click", null, EventArgs.Empty);
+                Assert.True(TestEnv.Field<PrintPreviewControl>(form, "printPreviewControl1").Zoom > 0);
                 TestEnv.Field<ComboBox>(form, "cmbPaper").SelectedItem = "A4";
                 Assert.Equal("A4", setting.PaperName);
                 Assert.True(TestEnv.Field<PrintPreviewControl>(form, "printPreviewControl1").Zoom < 1.0);
@@ -148,10 +152,16 @@ namespace ReceiptExpert.Tests
             {
                 ClientContent.CONFIG.PrintSetting.PrinterName = "PDF";
                 ClientContent.CONFIG.PrintSetting.PaperName = "A5";
-                main.SaveReceipt("纸张客户", DateTime.Now, new[] { 1.0, 2 });
+                string first = main.SaveReceipt("纸张客户", DateTime.Now, new[] { 1.0, 2 });
                 DateTime before = DateTime.Now.AddSeconds(-1);
                 main.Click("btnPrint_Click");
                 Assert.Contains("420 x 59", PrintedPdf(before, "pdfinfo"));
+                Thread.Sleep(1000);
+                // A second print draws only the receipt shown now
+                main.SaveReceipt("纸张客户", DateTime.Now, new[] { 1.0, 3 });
+                before = DateTime.Now.AddSeconds(-1);
+                main.Click("btnPrint_Click");
+                Assert.DoesNotContain(first, PrintedPdf(before, "pdftotext"));
             }
         }
     }
@@ -219,6 +229,14 @@ namespace ReceiptExpert.Tests
                 string b = main.SaveReceipt("导出乙", DateTime.Now, new[] { 1.0, 9 });
                 main.Select(a, b);
                 string path = Path.Combine(TestEnv.Dir, "export.xlsx");
+                string upload = Path.Combine(TestEnv.Dir, "upload.xlsx");
+                Export(main, 0, "x", upload);
+                using (FileStream stream = File.OpenRead(upload))
+                {
+                    ISheet sheet = new XSSFWorkbook(stream).GetSheetAt(0);
+                    Assert.Equal(12, sheet.LastRowNum);
+                    Assert.Equal(b, sheet.GetRow(12).GetCell(1).StringCellValue);
+                }
                 Export(main, 2, "对账客户", path);
                 using (FileStream stream = File.OpenRead(path))
                 {
@@ -240,30 +258,22 @@ namespace ReceiptExpert.Tests
             {
                 string a = main.SaveReceipt("导出丁", DateTime.Now, new[] { 3, 12.5 }, new[] { 2.0, 7 });
                 main.Select(a);
-                string cwd = Environment.CurrentDirectory;
-                Environment.CurrentDirectory = TestEnv.Dir;
-                try
-                {
-                    // As the README says for Mono: the literal file for File.Exists, the folders for the writes
-                    Directory.CreateDirectory("C:/Users/Administrator/Desktop");
-                    Directory.CreateDirectory("C:/Users/Administrator/Documents/我的云图");
-                    Process.Start(new ProcessStartInfo("touch", @"'C:\Users\Administrator\Desktop\收据模板.xlsx'") { UseShellExecute = false }).WaitForExit();
-                    Export(main, 1, "x", null);
-                    Export(main, 3, "x", null);
-                    foreach (string path in new[] { "C:/Users/Administrator/Desktop/收据模板.xlsx", "C:/Users/Administrator/Documents/我的云图/数据产品贸易.xlsx" })
-                        using (FileStream stream = File.OpenRead(path))
-                        {
-                            ISheet sheet = new XSSFWorkbook(stream).GetSheetAt(0);
-                            Assert.Equal("编号", sheet.GetRow(0).GetCell(1).StringCellValue);
-                            Assert.Equal(6, sheet.LastRowNum);
-                            Assert.Equal("货品2", sheet.GetRow(2).GetCell(7).StringCellValue);
-                            Assert.All(Enumerable.Range(1, 6).Select(sheet.GetRow), r => Assert.Equal(a, r.GetCell(1).StringCellValue));
-                        }
-                }
-                finally
-                {
-                    Environment.CurrentDirectory = cwd;
-                }
+                string desktop = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
+                string cloud = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "我的云图");
+                Directory.CreateDirectory(desktop);
+                Directory.CreateDirectory(cloud);
+                File.WriteAllText(Path.Combine(desktop, "收据模板.xlsx"), "");
+                Export(main, 1, "x", null);
+                Export(main, 3, "x", null);
+                foreach (string path in new[] { Path.Combine(desktop, "收据模板.xlsx"), Path.Combine(cloud, "数据产品贸易.xlsx") })
+                    using (FileStream stream = File.OpenRead(path))
+                    {
+                        ISheet sheet = new XSSFWorkbook(stream).GetSheetAt(0);
+                        Assert.Equal("编号", sheet.GetRow(0).GetCell(1).StringCellValue);
+                        Assert.Equal(6, sheet.LastRowNum);
+                        Assert.Equal("货品2", sheet.GetRow(2).GetCell(7).StringCellValue);
+                        Assert.All(Enumerable.Range(1, 6).Select(sheet.GetRow), r => Assert.Equal(a, r.GetCell(1).StringCellValue));
+                    }
             }
         }
 
