@@ -113,7 +113,7 @@ namespace Client
         /// </summary>
         private NPOI.SS.UserModel.ICellStyle GetCellStyle()
         {
-            NPOI.SS.UserModel.ICellStyle style = LinkslNpoiWorksKbook.Current.CreateCellStyle();
+            NPOI.SS.UserModel.ICellStyle style = NpoiWorkbook.Current.CreateCellStyle();
             style.WrapText = true;
             style.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;
             style.BorderTop = NPOI.SS.UserModel.BorderStyle.Thin;

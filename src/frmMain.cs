@@ -590,7 +590,7 @@ namespace Client
             }
 
             MyPrintRecord record = records[0];
-            IWorkbook workbook = LinkslNpoiWorksKbook.CreateWorksKbook(path: Application.StartupPath + @"\收据模板.xlsx");
+            IWorkbook workbook = NpoiWorkbook.CreateWorkbook(path: Application.StartupPath + @"\收据模板.xlsx");
             if (workbook == null)
             {
                 MyMessageBox.ShowError("找不到导出模板：" + (Application.StartupPath + @"\收据模板.xlsx"));

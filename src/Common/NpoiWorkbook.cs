@@ -7,7 +7,7 @@ namespace Common
     /// <summary>
     /// 打开导出用的 Excel 模板
     /// </summary>
-    public static class LinkslNpoiWorksKbook
+    public static class NpoiWorkbook
     {
         /// <summary>
         /// 最近一次打开的工作簿
@@ -17,7 +17,7 @@ namespace Common
         /// <summary>
         /// 文件不存在时返回 null
         /// </summary>
-        public static IWorkbook CreateWorksKbook(string path)
+        public static IWorkbook CreateWorkbook(string path)
         {
             if (!File.Exists(path))
                 return null;
