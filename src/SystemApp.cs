@@ -47,7 +47,7 @@ namespace Client
             }
         }
 
-        public static void ExitSySteM()
+        public static void ExitSystem()
         {
             Environment.Exit(0);
         }

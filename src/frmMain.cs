@@ -140,7 +140,7 @@ namespace Client
                 {
                     virtualLogin.ExitType = 0;
                     virtualLogin.Save();
-                    SystemApp.ExitSySteM();
+                    SystemApp.ExitSystem();
                 }
             });
         }
