@@ -125,21 +125,21 @@ namespace Client
 
         private void frmMain_FormClosed(object sender, FormClosedEventArgs e)
         {
-            EntityHelper.CreateHelper().FindLastIndexOrCreate().Do(virtualIndex =>
+            EntityHelper.CreateHelper().FindLastIndexOrCreate().Do(loginIndex =>
             {
-                virtualIndex.ExitType = 1;
-                return virtualIndex.Save();
+                loginIndex.ExitType = 1;
+                return loginIndex.Save();
             });
         }
 
         private void timer1_Tick(object sender, EventArgs e)
         {
-            EntityHelper.CreateHelper().FindLastIndex().Do(virtualLogin =>
+            EntityHelper.CreateHelper().FindLastIndex().Do(loginIndex =>
             {
-                if (virtualLogin != null && virtualLogin.ExitType == 1)
+                if (loginIndex != null && loginIndex.ExitType == 1)
                 {
-                    virtualLogin.ExitType = 0;
-                    virtualLogin.Save();
+                    loginIndex.ExitType = 0;
+                    loginIndex.Save();
                     SystemApp.ExitSystem();
                 }
             });
@@ -436,7 +436,7 @@ namespace Client
                 EntityHelper.CreateHelper().FindNounList(new MyNounFilter
                 {
                     NounTypes = new List<NounType> {NounType.客户}
-                }, virtualIndex => listCustomers = virtualIndex.Return);
+                }, result => listCustomers = result.Return);
         }
 
         private void tsmi其他设置_Click(object sender, EventArgs e)
@@ -1138,11 +1138,11 @@ namespace Client
         private void BindHistory(MyPrintRecordFilter filter)
         {
             EntityHelper.CreateHelper().FindRecordView(filter, null)
-                .Do(virtualIndex => dataGridView1.DataSource = virtualIndex.ReturnArray[0]);
-            EntityHelper.CreateHelper().FindRecordView(filter, virtualIndex =>
+                .Do(result => dataGridView1.DataSource = result.ReturnArray[0]);
+            EntityHelper.CreateHelper().FindRecordView(filter, result =>
                 {
-                    DataTable table = (DataTable) virtualIndex.ReturnArray[0];
-                    txtTitle.Text = "作废" + virtualIndex.ReturnArray[1] + "笔；当前实际" + table.Rows.Count +
+                    DataTable table = (DataTable) result.ReturnArray[0];
+                    txtTitle.Text = "作废" + result.ReturnArray[1] + "笔；当前实际" + table.Rows.Count +
                                     "笔；有效金额" + (table.Compute("Sum(Amount)", "") is DBNull ? 0 : Convert.ToDouble(table.Compute("Sum(Amount)", "").ToString()));
                 });
         }
@@ -1210,15 +1210,15 @@ namespace Client
 
         private void BindNoun()
         {
-            EntityHelper.CreateHelper().FindNounList(new MyNounFilter(), virtualIndex =>
+            EntityHelper.CreateHelper().FindNounList(new MyNounFilter(), result =>
             {
                 cmbPeople1.Items.Clear();
                 cmbPeople2.Items.Clear();
 
-                cmbPeople1.Items.AddRange(virtualIndex.Return.Where(o => o.NounType == NounType.总结).ToArray());
-                cmbPeople2.Items.AddRange(virtualIndex.Return.Where(o => o.NounType == NounType.工作).ToArray());
-                BindUnitRemark(virtualIndex.Return.Where(o => o.NounType == NounType.单位).Select(o => o.Name).ToArray(),
-                    virtualIndex.Return.Where(o => o.NounType == NounType.备注).Select(o => o.Name).ToArray());
+                cmbPeople1.Items.AddRange(result.Return.Where(o => o.NounType == NounType.总结).ToArray());
+                cmbPeople2.Items.AddRange(result.Return.Where(o => o.NounType == NounType.工作).ToArray());
+                BindUnitRemark(result.Return.Where(o => o.NounType == NounType.单位).Select(o => o.Name).ToArray(),
+                    result.Return.Where(o => o.NounType == NounType.备注).Select(o => o.Name).ToArray());
             });
         }
 
@@ -1229,21 +1229,21 @@ namespace Client
                 EntityHelper.CreateHelper().FindNounList(new MyNounFilter
                 {
                     NounTypes = new List<NounType> {NounType.客户}
-                }, virtualIndex =>
+                }, result =>
                 {
                     string customer = cmbCustomer.Text;
-                    listCustomers = virtualIndex.Return;
+                    listCustomers = result.Return;
                     cmbCustomer.Items.Clear();
                     cmbCustomer.Items.AddRange(
                         listCustomers.Where(o => o.Name.Contains(customer)).ToArray());
                 });
             MyHelper.SetComboBoxSource(cmbCustomer, listCustomers);
-            EntityHelper.CreateHelper().FindRecordFirstTime(virtualIndex =>
+            EntityHelper.CreateHelper().FindRecordFirstTime(result =>
             {
-                if (virtualIndex.Return != null)
+                if (result.Return != null)
                 {
-                    cmbCustomer.Text = virtualIndex.Return.Customer;
-                    txtCompany.Text = virtualIndex.Return.Company;
+                    cmbCustomer.Text = result.Return.Customer;
+                    txtCompany.Text = result.Return.Company;
                 }
             });
         }

@@ -43,19 +43,19 @@ INSERT INTO users (Name, Password) SELECT 'admin', 'admin' WHERE NOT EXISTS (SEL
 
         #region 收据
 
-        public VirtualIndex<MyPrintRecord> FindRecord(string no)
+        public QueryResult<MyPrintRecord> FindRecord(string no)
         {
             DataTable table = Database.Query("SELECT * FROM records WHERE No = @p0", no);
-            return new VirtualIndex<MyPrintRecord> { Return = table.Rows.Count == 0 ? null : ToRecord(table.Rows[0]) };
+            return new QueryResult<MyPrintRecord> { Return = table.Rows.Count == 0 ? null : ToRecord(table.Rows[0]) };
         }
 
         /// <summary>
         /// 最近录入的一张收据
         /// </summary>
-        public VirtualIndex<MyPrintRecord> FindRecordFirstTime(Action<VirtualIndex<MyPrintRecord>> callback)
+        public QueryResult<MyPrintRecord> FindRecordFirstTime(Action<QueryResult<MyPrintRecord>> callback)
         {
             DataTable table = Database.Query("SELECT * FROM records ORDER BY Time DESC LIMIT 1");
-            VirtualIndex<MyPrintRecord> result = new VirtualIndex<MyPrintRecord> { Return = table.Rows.Count == 0 ? null : ToRecord(table.Rows[0]) };
+            QueryResult<MyPrintRecord> result = new QueryResult<MyPrintRecord> { Return = table.Rows.Count == 0 ? null : ToRecord(table.Rows[0]) };
             callback?.Invoke(result);
             return result;
         }
@@ -146,7 +146,7 @@ INSERT INTO users (Name, Password) SELECT 'admin', 'admin' WHERE NOT EXISTS (SEL
         /// <summary>
         /// 收据列表：ReturnArray[0] 列表（作废收据的金额为空），ReturnArray[1] 作废笔数
         /// </summary>
-        public VirtualIndex<DataTable> FindRecordView(MyPrintRecordFilter filter, Action<VirtualIndex<DataTable>> callback)
+        public QueryResult<DataTable> FindRecordView(MyPrintRecordFilter filter, Action<QueryResult<DataTable>> callback)
         {
             DataTable table = new DataTable();
             table.Columns.Add("No", typeof(string));
@@ -164,7 +164,7 @@ INSERT INTO users (Name, Password) SELECT 'admin', 'admin' WHERE NOT EXISTS (SEL
   People1, People2, People3, Time, Signature, CASE WHEN State = 1 THEN '作废' ELSE '' END AS StateText FROM records ORDER BY " + order).Rows)
                 table.Rows.Add(row.ItemArray);
             long voidCount = Convert.ToInt64(Database.ExecuteScalar("SELECT COUNT(*) FROM records WHERE State = 1"));
-            VirtualIndex<DataTable> result = new VirtualIndex<DataTable> { Return = table, ReturnArray = new object[] { table, voidCount } };
+            QueryResult<DataTable> result = new QueryResult<DataTable> { Return = table, ReturnArray = new object[] { table, voidCount } };
             callback?.Invoke(result);
             return result;
         }
@@ -183,13 +183,13 @@ INSERT INTO users (Name, Password) SELECT 'admin', 'admin' WHERE NOT EXISTS (SEL
             return Database.ExecuteNonQuery("DELETE FROM nouns WHERE NounType = @p0 AND Name = @p1", (int)noun.NounType, noun.Name) > 0;
         }
 
-        public VirtualIndex<List<MyNoun>> FindNounList(MyNounFilter filter, Action<VirtualIndex<List<MyNoun>>> callback)
+        public QueryResult<List<MyNoun>> FindNounList(MyNounFilter filter, Action<QueryResult<List<MyNoun>>> callback)
         {
             List<MyNoun> list = Database.Query("SELECT NounType, Name FROM nouns ORDER BY Id").Rows.Cast<DataRow>()
                 .Select(r => new MyNoun { NounType = (NounType)Convert.ToInt32(r["NounType"]), Name = r["Name"].ToString() })
                 .Where(n => filter.NounTypes == null || filter.NounTypes.Contains(n.NounType))
                 .ToList();
-            VirtualIndex<List<MyNoun>> result = new VirtualIndex<List<MyNoun>> { Return = list };
+            QueryResult<List<MyNoun>> result = new QueryResult<List<MyNoun>> { Return = list };
             callback?.Invoke(result);
             return result;
         }

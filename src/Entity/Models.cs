@@ -118,7 +118,7 @@ namespace Entity
     /// <summary>
     /// 查询结果
     /// </summary>
-    public class VirtualIndex<T>
+    public class QueryResult<T>
     {
         public T Return { get; set; }
         public object[] ReturnArray { get; set; }
