@@ -917,7 +917,7 @@ namespace Client
                     if (string.IsNullOrEmpty(text) == false &&
                         double.TryParse(text, out price) &&
                         rowIndex != i &&
-                        price == InfoHandlerHelper.InfoMagicO)
+                        price == InfoHandlerHelper.FreePrice)
                     {
                         MyMessageBox.ShowError(
                             @"之前行的【单价】已经为【0】。请确认程序的修改导致其它行的金额都为0，确实需要产品免费送，请到【无印象处】手动设置金额");

@@ -116,7 +116,7 @@ namespace Common
         /// <summary>
         /// 免费（单价为 0）的标记值
         /// </summary>
-        public const double InfoMagicO = 0;
+        public const double FreePrice = 0;
     }
 
     public static class MyHelper
