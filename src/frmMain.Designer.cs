@@ -105,7 +105,7 @@ namespace Client
             this.txtPeople3Label = new TextBox();
             this.cmbPeople3 = new ComboBox();
             this.groupLineCount = new GroupBox();
-            this.LessonComBilling = new ComboBox();
+            this.cmbBilling = new ComboBox();
             this.txtBottomText = new TextBox();
             this.txtRightText = new TextBox();
             this.rdo4Rows = new RadioButton();
@@ -237,7 +237,7 @@ namespace Client
             this.groupInput.Controls.Add(this.txtPeople3Label);
             this.groupInput.Controls.Add(this.cmbPeople3);
             this.groupInput.Controls.Add(this.groupLineCount);
-            this.groupInput.Controls.Add(this.LessonComBilling);
+            this.groupInput.Controls.Add(this.cmbBilling);
             this.groupInput.Controls.Add(this.txtBottomText);
             this.groupInput.Controls.Add(this.txtRightText);
             this.groupInput.Location = new Point(12, 50);
@@ -522,13 +522,13 @@ namespace Client
             this.groupLineCount.Location = new Point(10, 398);
             this.groupLineCount.Size = new Size(220, 54);
             this.groupLineCount.Text = "行数";
-            this.LessonComBilling.DropDownStyle = ComboBoxStyle.DropDownList;
-            this.LessonComBilling.Items.AddRange(new object[] {
+            this.cmbBilling.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.cmbBilling.Items.AddRange(new object[] {
             "按数量×单价",
             "手工填写金额"});
-            this.LessonComBilling.Location = new Point(240, 418);
-            this.LessonComBilling.Size = new Size(180, 23);
-            this.LessonComBilling.SelectedIndex = 0;
+            this.cmbBilling.Location = new Point(240, 418);
+            this.cmbBilling.Size = new Size(180, 23);
+            this.cmbBilling.SelectedIndex = 0;
             this.txtBottomText.Location = new Point(10, 470);
             this.txtBottomText.Size = new Size(614, 23);
             this.txtBottomText.Text = "注：本收据盖章后有效，手写涂改无效。";
@@ -929,6 +929,6 @@ namespace Client
         private Label label2;
         private System.Drawing.Printing.PrintDocument printDocument1;
         private PrintPreviewDialog printPreviewDialog1;
-        private ComboBox LessonComBilling;
+        private ComboBox cmbBilling;
     }
 }

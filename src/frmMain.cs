@@ -930,7 +930,7 @@ namespace Client
             #endregion
 
             // 计费方式
-            if (EnumHelper.GetDescription(BillingMethod.NotSure) == LessonComBilling.Text.Trim()) {
+            if (EnumHelper.GetDescription(BillingMethod.NotSure) == cmbBilling.Text.Trim()) {
                 RowGroup[rowIndex].Amount.Do(obj => {
                     RowGroup[rowIndex].Count.Do(txt => {
                         if (double.TryParse(txt.Text.Trim(), out count)) {
