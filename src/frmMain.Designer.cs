@@ -138,7 +138,7 @@ namespace Client
             this.tsmi关于 = new ToolStripMenuItem();
             this.cmsSetting = new ContextMenuStrip(this.components);
             this.tsmi名目设置 = new ToolStripMenuItem();
-            this.tismi产品设置 = new ToolStripMenuItem();
+            this.tsmi产品设置 = new ToolStripMenuItem();
             this.tsmi用户设置 = new ToolStripMenuItem();
             this.tsmi修改密码 = new ToolStripMenuItem();
             this.toolStripSeparator1 = new ToolStripSeparator();
@@ -696,7 +696,7 @@ namespace Client
             this.tsmi关于.Click += new EventHandler(this.tsmi关于_Click);
             this.cmsSetting.Items.AddRange(new ToolStripItem[] {
             this.tsmi名目设置,
-            this.tismi产品设置,
+            this.tsmi产品设置,
             this.tsmi用户设置,
             this.tsmi修改密码,
             this.toolStripSeparator1,
@@ -705,9 +705,9 @@ namespace Client
             this.tsmi名目设置.Size = new Size(160, 24);
             this.tsmi名目设置.Text = "名目设置";
             this.tsmi名目设置.Click += new EventHandler(this.tsmi名目设置_Click);
-            this.tismi产品设置.Size = new Size(160, 24);
-            this.tismi产品设置.Text = "产品设置";
-            this.tismi产品设置.Click += new EventHandler(this.tsmi产品设置_Click);
+            this.tsmi产品设置.Size = new Size(160, 24);
+            this.tsmi产品设置.Text = "产品设置";
+            this.tsmi产品设置.Click += new EventHandler(this.tsmi产品设置_Click);
             this.tsmi用户设置.Size = new Size(160, 24);
             this.tsmi用户设置.Text = "用户设置";
             this.tsmi用户设置.Click += new EventHandler(this.tsmi用户设置_Click);
@@ -881,7 +881,7 @@ namespace Client
         private ToolStripMenuItem tsmi名目设置;
         private ToolStripMenuItem tsmi用户设置;
         private ToolStripMenuItem tsmi修改密码;
-        private ToolStripMenuItem tismi产品设置;
+        private ToolStripMenuItem tsmi产品设置;
         private ToolStripSeparator toolStripSeparator1;
         private ToolStripSeparator toolStripSeparator2;
         private Button btnR1Browse;
