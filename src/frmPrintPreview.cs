@@ -71,9 +71,9 @@ namespace Client
         private void frmPrintPreview_Load(object sender, EventArgs e)
         {
             cmbPrinter.BeginUpdate();
-            foreach (string current in PrinterSettings.InstalledPrinters)
+            foreach (string printer in PrinterSettings.InstalledPrinters)
             {
-                cmbPrinter.Items.Add(current);
+                cmbPrinter.Items.Add(printer);
             }
             cmbPrinter.EndUpdate();
             if (cmbPrinter.Items.Count > 0)
@@ -98,9 +98,9 @@ namespace Client
                 }
             }
             cmbPaper.BeginUpdate();
-            foreach (KeyValuePair<string, MyClientPaper> current2 in ClientContent.Papers)
+            foreach (KeyValuePair<string, MyClientPaper> paper in ClientContent.Papers)
             {
-                cmbPaper.Items.Add(current2.Value.Name);
+                cmbPaper.Items.Add(paper.Value.Name);
             }
             cmbPaper.EndUpdate();
             if (cmbPaper.Items.Count > 0)
@@ -273,9 +273,9 @@ namespace Client
             {
                 // Takes the smaller of the width and height ratios so the whole page fits. For
                 // example, ratios of 0.8 and 0.5 give a zoom of 0.5.
-                double num = (double)printPreviewControl1.Width / MyPrinter.ModeInchToDocument(ClientContent.Paper_V_Use.PaperSize.Width);
-                double num2 = (double)printPreviewControl1.Height / MyPrinter.ModeInchToDocument(ClientContent.Paper_V_Use.PaperSize.Height);
-                printPreviewControl1.Zoom = ((num > num2) ? num2 : num);
+                double widthRatio = printPreviewControl1.Width / MyPrinter.ModeInchToDocument(ClientContent.Paper_V_Use.PaperSize.Width);
+                double heightRatio = printPreviewControl1.Height / MyPrinter.ModeInchToDocument(ClientContent.Paper_V_Use.PaperSize.Height);
+                printPreviewControl1.Zoom = ((widthRatio > heightRatio) ? heightRatio : widthRatio);
             }
             Preview();
         }
@@ -335,17 +335,17 @@ namespace Client
             try
             {
                 printPreviewControl1.InvalidatePreview();
-                float num = (float)ClientContent.CONFIG.PrintSetting.LineWidth;
+                float lineWidth = (float)ClientContent.CONFIG.PrintSetting.LineWidth;
                 using (Graphics graphics = printPreviewControl1.CreateGraphics())
                 {
                     // With document units, one unit is 1/300 inch, so the paper's width and height
                     // (hundredths of an inch) are multiplied by 3.
                     graphics.PageUnit = GraphicsUnit.Document;
-                    if (ClientContent.CONFIG.PrintSetting.ShowPageBorder && num > 1f)
+                    if (ClientContent.CONFIG.PrintSetting.ShowPageBorder && lineWidth > 1f)
                     {
                         using (Pen pen = new Pen(Color.Black))
                         {
-                            pen.Width = (float)ClientContent.CONFIG.PrintSetting.LineWidth;
+                            pen.Width = lineWidth;
                             graphics.DrawRectangle(pen, new Rectangle(0, 0, ClientContent.Paper_V_Use.PaperSize.Width * 3, ClientContent.Paper_V_Use.PaperSize.Height * 3));
                         }
                     }
