@@ -86,8 +86,7 @@ namespace Client
                         // startup.
                         try
                         {
-                            Behavior instance = Behavior.Instance;
-                            instance.OnGetNewHosts += delegate (List<string> newhosts)
+                            Behavior.Instance.OnGetNewHosts += delegate (List<string> newhosts)
                             {
                                 ClientContent.CONFIG.UpdateHostUrls = Common.Utils.Join(newhosts, "\r\n");
                                 ClientContent.CONFIG.Save();

@@ -273,8 +273,8 @@ namespace Client
                             MyPrinter.SetPrinter(obj.PrinterSettings, ClientContent.CONFIG.PrintSetting.PrinterName);
                             obj.DefaultPageSettings.PaperSize = ClientContent.Paper_V_Use.PaperSize;
                             obj.Print();
-                            EntityHelper.CreateHelper().FindRecord(record.No).Do(obj2 => obj2.Record
-                                .Filter(obj3 => obj3.State == 1)
+                            EntityHelper.CreateHelper().FindRecord(record.No).Do(result => result.Record
+                                .Filter(saved => saved.State == 1)
                                 .Do(_ =>
                                 {
                                     record.State = 1;
@@ -795,7 +795,7 @@ namespace Client
                             cell.SetCellValue(record2Export.ReceiptTime.ToString("d"));
 
                             cell = row.CreateCell(3, CellType.String);
-                            cell.SetCellValue((record2Export.Customer ?? "").ToString());
+                            cell.SetCellValue(record2Export.Customer ?? "");
 
                             cell = row.CreateCell(4, CellType.Numeric);
                             cell.SetCellValue((o.Count == null ? 0 : o.Count.Value));
